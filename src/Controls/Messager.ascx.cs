@@ -1,0 +1,91 @@
+using System;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace EasyTrackerSolution.Controls
+{
+    public partial class Messager: UserControl
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            // The panel shows only when there is message text and the visible flag is also set;
+            // either one alone keeps it hidden.
+            if(string.IsNullOrEmpty(AlertMessage))
+            {
+                pnl_Alert.Visible = false;
+            } else if(!AlertMessagerVisible)
+            {
+                pnl_Alert.Visible = false;
+            } else
+            {
+                pnl_Alert.Visible = true;
+            }
+        }
+
+        /// <summary>
+        /// Values are kept in ViewState so they survive postbacks. Missing values are stored as
+        /// defaults on the first read, so the casts never see null.
+        /// </summary>
+        public bool AlertMessagerVisible
+        {
+            get
+            {
+                var tmp = this.ViewState["AlertVisible"];
+
+                if(tmp == null)
+                {
+                    ViewState["AlertVisible"] = false;
+                }
+
+                return (bool)ViewState["AlertVisible"];
+            }
+            set { ViewState["AlertVisible"] = value; }
+        }
+
+        public bool RedirctButtonVisible
+        {
+            get
+            {
+                var tmp = this.ViewState["RedirectVisible"];
+
+                if(tmp == null)
+                {
+                    ViewState["RedirectVisible"] = false;
+                }
+
+                return (bool)ViewState["RedirectVisible"];
+            }
+            set { ViewState["RedirectVisible"] = value; }
+        }
+
+        public string AlertMessage
+        {
+            get
+            {
+                var tmp = this.ViewState["AlertMessage"];
+
+                if(tmp == null)
+                {
+                    ViewState["AlertMessage"] = "";
+                }
+
+                return (string)ViewState["AlertMessage"];
+            }
+            set { ViewState["AlertMessage"] = value; }
+        }
+        public string RedirectUrl
+        {
+            get
+            {
+                var tmp = this.ViewState["RedirectUrl"];
+                if(tmp == null)
+                {
+                    ViewState["RedirectUrl"] = "";
+                }
+
+                return (string)ViewState["RedirectUrl"];
+            }
+            set { ViewState["RedirectUrl"] = value; }
+        }
+    }
+}

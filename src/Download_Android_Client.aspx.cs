@@ -1,0 +1,18 @@
+using System;
+using System.Web.UI;
+
+namespace EasyTrackerSolution
+{
+    public partial class Download_Android_Client : Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        protected void downloadAndroidClient_Click(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

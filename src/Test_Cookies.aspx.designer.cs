@@ -1,0 +1,7 @@
+namespace EasyTrackerSolution
+{
+    public partial class Test_Cookies
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
