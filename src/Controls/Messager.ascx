@@ -1,0 +1,4 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="Messager.ascx.cs" Inherits="EasyTrackerSolution.Controls.Messager" %>
+<asp:Panel ID="pnl_Alert" runat="server" CssClass="alert">
+    <asp:Label ID="lb_AlertMessager" runat="server" />
+</asp:Panel>
