@@ -40,6 +40,7 @@ namespace EasyTrackerSolution
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 Response.AddHeader("content-disposition", "attachment;  filename=员工导入示例.xlsx");
                 Response.BinaryWrite(excelPackage.GetAsByteArray());
+                Response.End();
             }
         }
 
@@ -57,6 +58,7 @@ namespace EasyTrackerSolution
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 Response.AddHeader("content-disposition", "attachment;  filename=店铺导入示例.xlsx");
                 Response.BinaryWrite(excelPackage.GetAsByteArray());
+                Response.End();
             }
         }
 
@@ -74,6 +76,7 @@ namespace EasyTrackerSolution
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 Response.AddHeader("content-disposition", "attachment;  filename=任务导入示例.xlsx");
                 Response.BinaryWrite(excelPackage.GetAsByteArray());
+                Response.End();
             }
         }
     }

@@ -248,6 +248,7 @@ namespace EasyTrackerSolution
                 Response.AddHeader("content-disposition",
                                    @"attachment;  filename=员工导出.xlsx");
                 Response.BinaryWrite(pck.GetAsByteArray());
+                Response.End();
             }
         }
 

@@ -311,10 +311,10 @@ namespace EasyTrackerSolution
 
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
 
-                // Without Response.End, the page markup may be appended after the file bytes.
                 Response.AddHeader("content-disposition", "attachment;  filename=任务导出.xlsx");
 
                 Response.BinaryWrite(package.GetAsByteArray());
+                Response.End();
             }
 
             

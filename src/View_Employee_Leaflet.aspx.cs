@@ -73,6 +73,7 @@ namespace EasyTrackerSolution
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 Response.AddHeader("content-disposition", "attachment;  filename=店铺导出.xlsx");
                 Response.BinaryWrite(excelPackage.GetAsByteArray());
+                Response.End();
              }
             
         }

@@ -23,8 +23,7 @@ namespace EasyTrackerSolution.Account
                 {
                     if(Request.QueryString["AcceptsCookies"] == "no")
                     {
-                        // AlertMessagerVisible is not set here, so the message only shows if the
-                        // control's default visibility allows it.
+                        Messager.AlertMessagerVisible = true;
                         Messager.AlertMessage = "该浏览器不支持cookie, 请开启cookie，或更换浏览器。";
                     } else
                     {

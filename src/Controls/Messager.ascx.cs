@@ -6,8 +6,9 @@ namespace EasyTrackerSolution.Controls
 {
     public partial class Messager: UserControl
     {
-        protected void Page_Load(object sender, EventArgs e)
+        protected void Page_PreRender(object sender, EventArgs e)
         {
+            lb_AlertMessager.Text = AlertMessage;
             // The panel shows only when there is message text and the visible flag is also set;
             // either one alone keeps it hidden.
             if(string.IsNullOrEmpty(AlertMessage))
