@@ -12,7 +12,10 @@ namespace EasyTrackerSolution
 
         protected void downloadAndroidClient_Click(object sender, EventArgs e)
         {
-
+            Response.ContentType = "application/octet-stream";
+            Response.AddHeader("Content-Disposition", "attachment; filename=LocationTrackerV2.apk");
+            Response.TransmitFile(Server.MapPath("Resources/LocationTrackerV2.apk"));
+            Response.End();
         }
     }
 }

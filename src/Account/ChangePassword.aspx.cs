@@ -23,5 +23,11 @@ namespace EasyTrackerSolution.Account
                 return;
             }
         }
+
+        // Mono's ChangePassword shows its own success view instead of going to SuccessPageUrl.
+        protected void ChangePassword_ChangedPassword(object sender, EventArgs e)
+        {
+            Response.Redirect(ChangeUserPassword.SuccessPageUrl);
+        }
     }
 }

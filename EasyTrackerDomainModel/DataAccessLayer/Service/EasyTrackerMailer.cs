@@ -7,17 +7,20 @@ using System.Web.Hosting;
 
 namespace EasyTrackerDomainModel.DataAccessLayer.Service
 {
-    /// <summary>The SmtpClient of Web.config's mailSettings; a relative pickup folder is taken under the site's root.</summary>
+    /// <summary>
+    /// The SmtpClient of Web.config's mailSettings. Mono's SmtpClient takes only the network settings from
+    /// there, so the delivery method and pickup folder are applied here; a relative folder is under the site's root.
+    /// </summary>
     public class EasyTrackerSMTPClient : SmtpClient
     {
         public EasyTrackerSMTPClient()
         {
-            if (DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory && !Path.IsPathRooted(PickupDirectoryLocation))
-            {
-                PickupDirectoryLocation = HostingEnvironment.MapPath("~/" + PickupDirectoryLocation);
-            }
+            SmtpSection section = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            DeliveryMethod = section.DeliveryMethod;
             if (DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
             {
+                string folder = section.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                PickupDirectoryLocation = Path.IsPathRooted(folder) ? folder : HostingEnvironment.MapPath("~/" + folder);
                 Directory.CreateDirectory(PickupDirectoryLocation);
             }
         }
