@@ -220,6 +220,7 @@ namespace EasyTrackerSolution
             Reader.Close();
             // The employee cache is refreshed so the imported users appear in the grid.
             RepositoryHelper.LoadEmployees(Application);
+            gv_Employee.DataBind();
         }
 
         protected void btn_ExportEmployees_Click(object sender, EventArgs e)
