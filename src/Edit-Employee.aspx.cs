@@ -35,8 +35,8 @@ namespace EasyTrackerSolution
             {
                 string lastName = tb_Name.Text.Substring(0, 1);
                 string firstName = tb_Name.Text.Substring(1);
-                e.Keys["lastName"] = lastName;
-                e.Keys["firstName"] = firstName;
+                e.NewValues["lastName"] = lastName;
+                e.NewValues["firstName"] = firstName;
             }
         }
 
