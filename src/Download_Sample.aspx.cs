@@ -33,7 +33,7 @@ namespace EasyTrackerSolution
             {
                 ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets.Add("员工资料");
                 ExcelRange headerRange = worksheet.Cells["A1"];
-                headerRange.LoadFromArrays(new List<String[]>() { new string[] { "员工编码", "员工名称", "登录名" } });
+                headerRange.LoadFromArrays(new List<String[]>() { new string[] { "设备号", "员工名称", "登录名" } });
                 ExcelRange headerContent = worksheet.Cells["A2"];
                 headerContent.LoadFromArrays(new List<String[]>() { new string[] { "1000000000000001", "李某某", "li.moumou" } });
                 
@@ -52,7 +52,7 @@ namespace EasyTrackerSolution
                 worksheet.Cells["A1"].LoadFromArrays(StoreReportItem.GetReportHeader());
                 worksheet.Cells["A2"].LoadFromArrays(new List<String[]>()
                 {
-                    new string[] { "物美\t", "1288", "SG-HM-TJ11", "天津杨柳青店", "天津市西青区杨柳青镇新华道与青远路交口", "39.1376,117.002", "2200000000", "张某某" }
+                    new string[] { "物美", "1288", "SG-HM-TJ11", "天津杨柳青店", "天津市西青区杨柳青镇新华道与青远路交口", "39.1376,117.002", "2200000000", "张某某" }
                 });
 
                 Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";

@@ -245,7 +245,7 @@ namespace EasyTrackerSolution
                                                             select new StoreReportItem()
                                                             {
                                                                 ChainStoreName = row.Field<String>("门店系统"),
-                                                                StoreCode = row.Field<Double>("门店编码").ToString(),
+                                                                StoreCode = Convert.ToString(row["门店编码"]),
                                                                 Alias = row.Field<String>("门店组号").ToString(),
                                                                 StoreName = row.Field<String>("门店"),
                                                                 Address = row.Field<String>("地址"),
