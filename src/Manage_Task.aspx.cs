@@ -81,7 +81,7 @@ namespace EasyTrackerSolution
 
             // An empty hidden field splits to one empty string, which makes Convert.ToInt32 throw
             // before anything is written.
-            var user_id = Convert.ToInt32(e.Keys["UserId"]);
+            var user_id = Convert.ToInt32(e.Keys["user_id"]);
 
             List<Task> taskStoreList = TaskLogic.FetchByUserId(user_id).ToList();
 
@@ -265,6 +265,7 @@ namespace EasyTrackerSolution
 
                             // When several employees share a full name, the first match is used.
                             tmp_task.UserId = userRepo.FetchByFullName(taskReportItem.EmployeeName).First().UserId;
+                            tmp_task.Description = taskReportItem.TaskDescription;
 
                             taskRepo.Insert(tmp_task);
 

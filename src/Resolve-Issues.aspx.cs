@@ -43,7 +43,7 @@ namespace EasyTrackerSolution
 
         protected void gv_Issue_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            int issueId = Convert.ToInt32(e.Keys["issueId"]);
+            int issueId = Convert.ToInt32(e.Keys["IssueId"]);
             IssueRepository repo = new IssueRepository();
             IIssue issue = repo.Fetch(issueId);
             repo.Delete(issue);
