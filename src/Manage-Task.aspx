@@ -51,7 +51,7 @@
     </ContentTemplate></asp:UpdatePanel>
 
     <h3>任务列表</h3>
-    <asp:GridView ID="gv_UserTask" runat="server" EnableViewState="false" AutoGenerateColumns="false" DataSourceID="ds_UserTask" DataKeyNames="TaskId"
+    <asp:GridView ID="gv_UserTask" runat="server" AutoGenerateColumns="false" DataSourceID="ds_UserTask" DataKeyNames="TaskId"
         OnRowCommand="gv_UserTask_RowCommand" OnDataBound="gv_UserTask_DataBound">
         <Columns>
             <asp:BoundField DataField="UserFullName" HeaderText="员工" />
