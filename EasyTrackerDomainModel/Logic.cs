@@ -53,13 +53,14 @@ namespace EasyTrackerDomainModel
 
     public static class StoreLogic
     {
-        /// <summary>Deletes the store with its tasks, check-ins, photos and issues.</summary>
+        /// <summary>Deletes the store with its tasks, check-ins, photos and issues, and reloads the cached stores.</summary>
         public static void HardDelete(int storeId)
         {
             foreach (string table in new[] { "Tasks", "CheckIns", "Photos", "Issues", "Stores" })
             {
                 DbHelper.Execute("DELETE FROM " + table + " WHERE StoreId = @p0", storeId);
             }
+            DataAccessLayer.Service.RepositoryHelper.LoadStores(System.Web.HttpContext.Current.Application);
         }
     }
 

@@ -7,6 +7,7 @@ root=$(cd "${1:-$here/../src}" && pwd)
 port=${2:-8080}
 fcgi=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
 prefix=$(mktemp -d)
+chmod 755 "$prefix"
 sed -e "s|@PREFIX@|$prefix|g" -e "s|@ROOT@|$root|g" -e "s|@PORT@|$port|g" -e "s|@FCGI@|$fcgi|g" "$here/nginx.conf.in" > "$prefix/nginx.conf"
 export MONO_IOMAP=all
 fastcgi-mono-server4 /applications=/:"$root" /socket=tcp:127.0.0.1:"$fcgi" &

@@ -99,8 +99,8 @@ namespace EasyTrackerSolution
         }
 
         /// <summary>
-        /// The dropdowns are not two-way bound, so their selections are put into the update keys
-        /// before the data source runs the update.
+        /// The dropdowns are not two-way bound, so their selections are put into the new values
+        /// before the data source runs the update (Mono's DetailsView hands read-only keys).
         /// </summary>
         protected void dv_EditStore_ItemUpdating(object sender, DetailsViewUpdateEventArgs e)
         {
@@ -108,13 +108,13 @@ namespace EasyTrackerSolution
             DropDownList ddl_ManagerName = dv_EditStore.FindControl("ddl_ManagerName") as DropDownList;
             DropDownList ddl_ChainStoreName = dv_EditStore.FindControl("ddl_ChainStoreName") as DropDownList;
 
-            // All three controls must be found; if any is missing, none of the three keys is
-            // overridden.
+            // All three controls must be found; if any is missing, none of the three values is
+            // set.
             if (ddl_ImportanceLevel != null && ddl_ChainStoreName != null && ddl_ManagerName != null)
             {
-                e.Keys["ImportanceLevel"] = ddl_ImportanceLevel.SelectedValue;
-                e.Keys["ChainStoreId"] = ddl_ChainStoreName.SelectedValue;
-                e.Keys["ManagerId"] = ddl_ManagerName.SelectedValue;
+                e.NewValues["ImportanceLevel"] = ddl_ImportanceLevel.SelectedValue;
+                e.NewValues["ChainStoreId"] = ddl_ChainStoreName.SelectedValue;
+                e.NewValues["ManagerId"] = ddl_ManagerName.SelectedValue;
             }
         }
 

@@ -164,6 +164,7 @@ namespace EasyTrackerSolution
                     messager.AlertMessage = "发生错误。。。";
                 }
 
+                messager.AlertMessagerVisible = true;
                 messager.Visible = true;
             }
         }

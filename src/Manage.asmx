@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Manage.asmx.cs" Class="EasyTrackerSolution.manage" %>
