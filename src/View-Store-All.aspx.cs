@@ -48,8 +48,9 @@ namespace EasyTrackerSolution
             this.rpt_storesMany.DataSource = storeResult;
             rpt_storesMany.DataBind();
 
-            // This list is always empty, so every count and monthly total below is zero.
-            var checkIns = new List<UpdateStream>();
+            var storeIds = storeResult.Select(i => i.StoreId).ToList();
+            var checkIns = CheckInLogic.FetchCheckInsByDate(new DateTime(DateTime.Today.Year - 1, 1, 1), DateTime.Today.AddDays(1))
+                .Where(i => i.TheUpdateType == UpdateType.CheckIn && storeIds.Contains(i.StoreId)).ToList();
 
             var checkInsGrouped = from checkIn in checkIns
                                   group checkIn by new

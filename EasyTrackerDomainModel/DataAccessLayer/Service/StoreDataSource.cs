@@ -59,11 +59,11 @@ namespace EasyTrackerDomainModel.DataAccessLayer.Service
         }
 
         /// <summary>One page of the store's photos taken from fromDate up to toDate, newest first.</summary>
-        public List<Photo> FetchPhotos(int storeId, string fromDate, string toDate, int pageIndex, int pageSize, out int storePhotosCount)
+        public List<Photo> FetchPhotos(int storeId, string fromDate, string toDate, int pageIndex, int pageSize, out int StorePhotosCount)
         {
             DateTime from = DateTime.Parse(fromDate), to = DateTime.Parse(toDate);
             List<Photo> photos = new PhotoRepository().FetchByStoreId(storeId).Where(i => i.CreatedAtDate >= from && i.CreatedAtDate < to).ToList();
-            storePhotosCount = photos.Count;
+            StorePhotosCount = photos.Count;
             return photos.Skip(pageIndex * pageSize).Take(pageSize).ToList();
         }
 
