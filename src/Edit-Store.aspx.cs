@@ -62,7 +62,7 @@ namespace EasyTrackerSolution
                 // Registered on every bind so the map widget is set up again after the postback
                 // that follows an update.
                 ScriptManager.RegisterStartupScript(this, this.Page.GetType(), "initMap",
-                    String.Format("initMap( 'input[id$=tb_Latitude]', 'input[id$=tb_Longitude]' )"), true);
+                    String.Format("initMap( 'input[id$=tb_Latitude]', 'input[id$=tb_Longitude]' );"), true);
 
 
             }

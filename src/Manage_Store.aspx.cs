@@ -113,7 +113,7 @@ namespace EasyTrackerSolution
             gv_Store.EditIndex = e.NewEditIndex;
             gv_Store_Select();
             ScriptManager.RegisterStartupScript(this, this.Page.GetType(), "initMap",
-                String.Format("initMap('input[id$=tb_Latitude]:eq({0})', 'input[id$=tb_Longitude]:eq({0})')", e.NewEditIndex), true);
+                String.Format("initMap('input[id$=tb_Latitude]:eq({0})', 'input[id$=tb_Longitude]:eq({0})');", e.NewEditIndex), true);
         }
 
         protected void gv_Store_RowUpdating(object sender, GridViewUpdateEventArgs e)

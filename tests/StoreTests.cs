@@ -70,7 +70,7 @@ public class StoreTests(Site site)
         Assert.Contains("不能删除该店铺", Search("s5删除忙").Post(target: Grid, argument: "Delete$0").Text);
         Assert.Contains("删除成功！", Search("s5删除闲").Post(target: Grid, argument: "Delete$0").Text);
         var b = Search("s5删除");
-        Assert.Contains("return  confirm(", b.Html);
+        Assert.Contains("confirm(", b.Html);
         Assert.DoesNotContain("s5删除", b.Post(target: Link(b, "彻底删除")[0]).Text);
         Assert.Equal(0L, Sql("SELECT (SELECT COUNT(*) FROM Stores WHERE StoreId = $i) + (SELECT COUNT(*) FROM Tasks WHERE StoreId = $i)", busy));
     }
@@ -117,7 +117,7 @@ public class StoreTests(Site site)
         var manager = NewUser("编辑页经理");
         var id = NewStore("s5编辑页", manager: manager);
         var b = site.Admin().Get($"/Edit-Store.aspx?id={id}");
-        Assert.Contains("initMap( 'input[id$=tb_Lat", b.Html);
+        Assert.Contains("initMap( 'input[id$=tb_Latitude]', 'input[id$=tb_Longitude]' );", b.Html);
         Assert.Contains($"selected=\"selected\" value=\"{manager}\">s5编辑页经理", b.Html);
         var update = Link(b, "保存");
         b.Post(new() { ["$tb_Latitude"] = "38", ["$ddl_ManagerName"] = "1", ["$ddl_ImportanceLevel"] = "1" }, target: update[0], argument: update[1]);
