@@ -32,8 +32,8 @@ CREATE TABLE Stores (
     District TEXT,
     City TEXT,
     Province TEXT,
-    Latitude REAL NOT NULL DEFAULT 0,
-    Longitude REAL NOT NULL DEFAULT 0,
+    Latitude DOUBLE NOT NULL DEFAULT 0,
+    Longitude DOUBLE NOT NULL DEFAULT 0,
     ImportanceLevel INTEGER NOT NULL DEFAULT 0,
     ChainStoreId INTEGER NOT NULL DEFAULT 0,
     ManagerId INTEGER NOT NULL DEFAULT 0,
@@ -55,8 +55,8 @@ CREATE TABLE CheckIns (
     StoreId INTEGER,
     TaskId INTEGER NOT NULL DEFAULT 0,
     CheckInType INTEGER NOT NULL,
-    Latitude REAL NOT NULL DEFAULT 0,
-    Longitude REAL NOT NULL DEFAULT 0,
+    Latitude DOUBLE NOT NULL DEFAULT 0,
+    Longitude DOUBLE NOT NULL DEFAULT 0,
     Notes TEXT,
     CreatedAt TEXT NOT NULL DEFAULT (datetime('now', 'localtime'))
 );

@@ -98,8 +98,8 @@ public class AccountTests(Site site)
         site.Sql("INSERT INTO Users (FirstName, LastName, UserName) VALUES ('小红', '钱', 'home.qian')");
         site.Sql("INSERT INTO Stores (StoreName) VALUES ('首页照片店')");
         for (var i = 1; i <= 8; i++)
-            site.Sql($"INSERT INTO CheckIns (UserId, StoreId, CheckInType, CreatedAt) SELECT u.UserId, s.StoreId, 2, datetime('now', 'localtime', '-{i} minutes') FROM Users u, Stores s WHERE u.UserName = 'home.qian' AND s.StoreName = '首页照片店'");
-        site.Sql("INSERT INTO Photos (UserId, StoreId, FileName) SELECT u.UserId, s.StoreId, 'home.jpg' FROM Users u, Stores s WHERE u.UserName = 'home.qian' AND s.StoreName = '首页照片店'");
+            site.Sql($"INSERT INTO CheckIns (UserId, StoreId, CheckInType, CreatedAt) SELECT u.UserId, s.StoreId, 2, datetime('now', 'localtime', '+{i} minutes') FROM Users u, Stores s WHERE u.UserName = 'home.qian' AND s.StoreName = '首页照片店'");
+        site.Sql("INSERT INTO Photos (UserId, StoreId, FileName, CreatedAt) SELECT u.UserId, s.StoreId, 'home.jpg', datetime('now', 'localtime', '+10 minutes') FROM Users u, Stores s WHERE u.UserName = 'home.qian' AND s.StoreName = '首页照片店'");
 
         var browser = site.Admin();
         Assert.Contains("<i class='icon-camera'></i> 钱小红 上传了 首页照片店 的照片", browser.Html.Replace("\n", " ").Replace("  ", ""));

@@ -87,7 +87,7 @@ public class StoreTests(Site site)
         Assert.StartsWith("39.", row[5]);
     }
 
-    [Fact(Skip = "needs issue 4's 门店编码 mend")]
+    [Fact]
     public void ImportReadsAnExportAgain()
     {
         var manager = NewUser("导入经理");
