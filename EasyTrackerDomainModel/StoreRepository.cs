@@ -8,7 +8,7 @@ namespace EasyTrackerDomainModel
 {
     /// <summary>
     /// Stores in the database, with their chain and manager names. Reads answer from a list loaded
-    /// on first use, which each write of this repository drops (see UserRepository).
+    /// on first use and again after any StoreRepository wrote (see UserRepository).
     /// </summary>
     public class StoreRepository
     {
@@ -16,11 +16,21 @@ namespace EasyTrackerDomainModel
             "SELECT s.*, c.ChainStoreName, u.LastName || u.FirstName AS ManagerName FROM Stores s " +
             "LEFT JOIN ChainStores c ON c.ChainStoreId = s.ChainStoreId LEFT JOIN Users u ON u.UserId = s.ManagerId";
 
+        private static int writes;
         private List<Store> stores;
+        private int loadedAt;
 
         private IEnumerable<Store> All
         {
-            get { return stores ?? (stores = DbHelper.Query(Select + " ORDER BY s.StoreId", Map)); }
+            get
+            {
+                if (stores == null || loadedAt != writes)
+                {
+                    loadedAt = writes;
+                    stores = DbHelper.Query(Select + " ORDER BY s.StoreId", Map);
+                }
+                return stores;
+            }
         }
 
         private static Store Map(IDataRecord record)
@@ -56,7 +66,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Stores a new store and sets its StoreId; a name already taken leaves StoreId at 0.</summary>
         public void Insert(Store store)
         {
-            stores = null;
+            System.Threading.Interlocked.Increment(ref writes);
             try
             {
                 store.StoreId = DbHelper.Insert(
@@ -78,7 +88,7 @@ namespace EasyTrackerDomainModel
                 return;
             }
 
-            stores = null;
+            System.Threading.Interlocked.Increment(ref writes);
             List<object> values = new List<object>(Values(store)) { store.StoreId };
             DbHelper.Execute(
                 "UPDATE Stores SET StoreName = @p0, Alias = @p1, StoreCode = @p2, PhoneNumber = @p3, Street1 = @p4, Street2 = @p5, District = @p6, City = @p7, " +

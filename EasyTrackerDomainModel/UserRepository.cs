@@ -7,18 +7,28 @@ using EasyTrackerDomainModel.DataAccessLayer.Helper;
 namespace EasyTrackerDomainModel
 {
     /// <summary>
-    /// Users in the database. Reads answer from a list loaded on first use, which each write of
-    /// this repository drops, so RepositoryHelper can keep one instance as the application's cache.
+    /// Users in the database. Reads answer from a list loaded on first use and again after any
+    /// UserRepository wrote, so RepositoryHelper can keep one instance as the application's cache.
     /// </summary>
     public class UserRepository
     {
         internal const string Select = "SELECT * FROM Users";
 
+        private static int writes;
         private List<User> users;
+        private int loadedAt;
 
         private IEnumerable<User> All
         {
-            get { return users ?? (users = DbHelper.Query(Select + " ORDER BY UserId", Map)); }
+            get
+            {
+                if (users == null || loadedAt != writes)
+                {
+                    loadedAt = writes;
+                    users = DbHelper.Query(Select + " ORDER BY UserId", Map);
+                }
+                return users;
+            }
         }
 
         internal static User Map(IDataRecord record)
@@ -42,7 +52,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Stores a new user and sets its UserId; a user name already taken leaves UserId at 0.</summary>
         public void Insert(User user)
         {
-            users = null;
+            System.Threading.Interlocked.Increment(ref writes);
             try
             {
                 user.UserId = DbHelper.Insert(
@@ -64,7 +74,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Deletes the user with the tasks, check-ins, photos and issues that belong to it.</summary>
         public void HardDelete(User user)
         {
-            users = null;
+            System.Threading.Interlocked.Increment(ref writes);
             foreach (string table in new[] { "Tasks", "CheckIns", "Photos", "Issues", "Users" })
             {
                 DbHelper.Execute("DELETE FROM " + table + " WHERE UserId = @p0", user.UserId);

@@ -147,5 +147,6 @@ public class EmployeeTests(Site site)
         Assert.StartsWith("员上传 success员上传 already exists!<", browser.Html);
         Assert.Equal("E1|13900000001", site.Sql("SELECT EmployeeCode || '|' || UserName FROM Users WHERE LastName || FirstName = '员上传'"));
         Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM Users WHERE LastName || FirstName = '员跳过'"));
+        Assert.Contains("员上传", browser.Call("Manage.asmx", "GetEmployeeName", new { name_startsWith = "员上传", maxRows = 10 }).GetString());
     }
 }

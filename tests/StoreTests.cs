@@ -136,6 +136,7 @@ public class StoreTests(Site site)
         var text = Encoding.GetEncoding("GB2312").GetBytes("物美\t1\tA\ts5上传新\t路\t39.2,117.1\t类\t无\ts5上传访客\t\t\r\n物美\t2\tB\ts5上传旧\t路\t39,117\t类\t\t\t\t");
         var b = site.Admin().Get("/Upload_New_Stores.aspx").Post(button: "$btn_UploadStore", files: new() { ["$fu_UploadStore"] = ("s.txt", text) });
         Assert.Contains("s5上传新 successfuls5上传旧 failed", b.Text);
+        Assert.Contains("s5上传新", b.Call("Manage.asmx", "GetStoreName", new { name_startsWith = "s5上传", maxRows = 10 }).GetString());
         Assert.Equal(1L, Sql("SELECT COUNT(*) FROM Tasks t JOIN Stores s ON s.StoreId = t.StoreId WHERE s.StoreName = 's5上传新' AND t.UserId = $i", visitor));
     }
 
