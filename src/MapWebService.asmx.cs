@@ -118,7 +118,7 @@ namespace EasyTrackerSolution
 						Stores = taskRepo.FetchByUserId(employee.UserId).Select(store => store.StoreId),
 						CheckInCount = checkInRepo.FetchCheckInByUserId(employee.UserId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Count,
 						PhotoCount = photoRepo.FetchByUserId(employee.UserId).Count,
-						NotesCount = checkInRepo.FetchCheckInByUserId(employee.UserId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Where(i=>string.IsNullOrEmpty(i.Notes)).Count()
+						NotesCount = checkInRepo.FetchCheckInByUserId(employee.UserId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Where(i=>!string.IsNullOrEmpty(i.Notes)).Count()
 					});
 
 			var stores = storeRepo.FetchAll().Select(store =>
@@ -130,7 +130,7 @@ namespace EasyTrackerSolution
 				Mangers = taskRepo.FetchByStoreId(store.StoreId).Select(i => new { Id = i.UserId, Name = i.UserFullName }).ToList(),
 				CheckInCount = checkInRepo.FetchCheckInByStoreId(store.StoreId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Count,
 				PhotoCount = photoRepo.FetchByStoreId(store.StoreId).Count,
-				NotesCount = checkInRepo.FetchCheckInByStoreId(store.StoreId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Where(i=>string.IsNullOrEmpty(i.Notes)).Count(),
+				NotesCount = checkInRepo.FetchCheckInByStoreId(store.StoreId, DateTime.Now.Date, DateTime.Now.Date.AddDays(1)).Where(i=>!string.IsNullOrEmpty(i.Notes)).Count(),
 				ImportanceLevelDescription = store.ImportanceLevelDescription,
 				ImportanceLevel = (int)store.ImportanceLevel,
 				ChainStoreName= store.ChainStoreName,

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MapWebService.asmx.cs" Class="EasyTrackerSolution.MapWebService" %>
