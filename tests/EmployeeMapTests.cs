@@ -37,7 +37,7 @@ public class EmployeeMapTests
 
     private JsonElement Json(string method, object args) => JsonDocument.Parse(Call(method, args).GetString()).RootElement;
 
-    // Employees and stores are kept in application state: the rows put in here show once the site restarts.
+    // Employees and stores are cached in application state: the cache reads the rows put in here again once the site writes a user and a store.
     private void Seed()
     {
         Call("GetLatestUpdates");
@@ -59,18 +59,8 @@ public class EmployeeMapTests
         foreach (var notes in new[] { "a", "b", null }) CheckIn(c, s4, 0, 1, r, notes);
         CheckIn(c, s4, 0, 1, t0.AddDays(-1), "c");
         Photo(c, s4, "c1.jpg", r); Photo(c, s4, "c2.jpg", d);
-        File.SetLastWriteTimeUtc(Path.Combine(site.Root, "Web.config"), DateTime.UtcNow);
-        Thread.Sleep(3000); // a request sent while it shuts down waits for nginx's timeout
-        for (var i = 0; !Restarted(); i++)
-        {
-            Assert.True(i < 120, "no restart");
-            Thread.Sleep(500);
-        }
-    }
-
-    private bool Restarted()
-    {
-        try { return Call("GetLatestUpdates").GetString().Contains("地图丙"); } catch (Exception) { return false; }
+        new Browser(site).Register("map.refresh@example.com", "secret1");
+        site.Admin().Call("Manage.asmx", "InsertStore", new { storeName = "地图店刷新", alias = "", street1 = "", street2 = "", district = "", city = "", provience = "", latitude = 0, longitude = 0, phoneNumber = "", importanceLevel = 0, chainStoreId = 1, managerId = 0 });
     }
 
     [Fact]
