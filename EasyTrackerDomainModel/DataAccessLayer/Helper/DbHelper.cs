@@ -85,7 +85,7 @@ namespace EasyTrackerDomainModel.DataAccessLayer.Helper
         public static double Real(IDataRecord record, string name)
         {
             object value = record[name];
-            return value == DBNull.Value ? 0 : record.GetDouble(record.GetOrdinal(name));
+            return value == DBNull.Value ? 0 : Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
         public static DateTime Date(IDataRecord record, string name)
