@@ -16,21 +16,11 @@ namespace EasyTrackerDomainModel
             "SELECT s.*, c.ChainStoreName, u.LastName || u.FirstName AS ManagerName FROM Stores s " +
             "LEFT JOIN ChainStores c ON c.ChainStoreId = s.ChainStoreId LEFT JOIN Users u ON u.UserId = s.ManagerId";
 
-        private static int writes;
-        private List<Store> stores;
-        private int loadedAt;
+        private readonly CachedList<Store> stores = new CachedList<Store>(() => DbHelper.Query(Select + " ORDER BY s.StoreId", Map));
 
         private IEnumerable<Store> All
         {
-            get
-            {
-                if (stores == null || loadedAt != writes)
-                {
-                    loadedAt = writes;
-                    stores = DbHelper.Query(Select + " ORDER BY s.StoreId", Map);
-                }
-                return stores;
-            }
+            get { return stores.Items; }
         }
 
         private static Store Map(IDataRecord record)
@@ -66,7 +56,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Stores a new store and sets its StoreId; a name already taken leaves StoreId at 0.</summary>
         public void Insert(Store store)
         {
-            System.Threading.Interlocked.Increment(ref writes);
+            CachedList<Store>.Written();
             try
             {
                 store.StoreId = DbHelper.Insert(
@@ -88,7 +78,7 @@ namespace EasyTrackerDomainModel
                 return;
             }
 
-            System.Threading.Interlocked.Increment(ref writes);
+            CachedList<Store>.Written();
             List<object> values = new List<object>(Values(store)) { store.StoreId };
             DbHelper.Execute(
                 "UPDATE Stores SET StoreName = @p0, Alias = @p1, StoreCode = @p2, PhoneNumber = @p3, Street1 = @p4, Street2 = @p5, District = @p6, City = @p7, " +

@@ -14,21 +14,11 @@ namespace EasyTrackerDomainModel
     {
         internal const string Select = "SELECT * FROM Users";
 
-        private static int writes;
-        private List<User> users;
-        private int loadedAt;
+        private readonly CachedList<User> users = new CachedList<User>(() => DbHelper.Query(Select + " ORDER BY UserId", Map));
 
         private IEnumerable<User> All
         {
-            get
-            {
-                if (users == null || loadedAt != writes)
-                {
-                    loadedAt = writes;
-                    users = DbHelper.Query(Select + " ORDER BY UserId", Map);
-                }
-                return users;
-            }
+            get { return users.Items; }
         }
 
         internal static User Map(IDataRecord record)
@@ -52,7 +42,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Stores a new user and sets its UserId; a user name already taken leaves UserId at 0.</summary>
         public void Insert(User user)
         {
-            System.Threading.Interlocked.Increment(ref writes);
+            CachedList<User>.Written();
             try
             {
                 user.UserId = DbHelper.Insert(
@@ -74,7 +64,7 @@ namespace EasyTrackerDomainModel
         /// <summary>Deletes the user with the tasks, check-ins, photos and issues that belong to it.</summary>
         public void HardDelete(User user)
         {
-            System.Threading.Interlocked.Increment(ref writes);
+            CachedList<User>.Written();
             foreach (string table in new[] { "Tasks", "CheckIns", "Photos", "Issues", "Users" })
             {
                 DbHelper.Execute("DELETE FROM " + table + " WHERE UserId = @p0", user.UserId);
