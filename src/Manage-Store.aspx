@@ -106,7 +106,7 @@
     <asp:Button ID="btn_UploadStoreFromExcel" runat="server" Text="导入" ValidationGroup="upload" OnClick="btn_UploadStoreFromExcel_Click" />
     <asp:LinkButton ID="lnk_DownloadSample" runat="server" Text="下载样本" OnClientClick="location.href='Download_Sample.aspx?type=store'; return false;" />
 
-    <asp:ObjectDataSource ID="ds_Store" runat="server" EnableViewState="false" TypeName="EasyTrackerDomainModel.DataAccessLayer.Service.StoreDataSource"
+    <asp:ObjectDataSource ID="ds_Store" runat="server" TypeName="EasyTrackerDomainModel.DataAccessLayer.Service.StoreDataSource"
         SelectMethod="Fetch" DeleteMethod="Delete" UpdateMethod="Update" OnDeleted="ds_Store_Deleted">
         <SelectParameters><asp:Parameter Name="StoreId" Type="Int32" DefaultValue="0" /></SelectParameters>
         <DeleteParameters><asp:Parameter Name="affectedRows" Type="Int32" Direction="Output" /></DeleteParameters>

@@ -82,6 +82,7 @@ public class StoreTests(Site site)
         var file = Search("s5导出").Post(button: "$btn_ExportStores").Bytes;
         var rows = Xlsx.Rows(file);
         Assert.Equal("店铺资料 门店系统 门店编码 门店组号 门店 地址 GPS点 电话 业务经理 一级经理 二级经理 三级经理", Xlsx.SheetName(file) + " " + string.Join(" ", rows[0]));
+        Assert.All(rows.Skip(1), r => Assert.StartsWith("s5导出", r[3]));
         var row = rows.Single(r => r.Length > 3 && r[3] == "s5导出");
         Assert.Equal(["物美", "", "别名", "s5导出", "省市区街"], row.Take(5));
         Assert.StartsWith("39.", row[5]);

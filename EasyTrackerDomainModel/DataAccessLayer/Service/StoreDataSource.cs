@@ -27,6 +27,15 @@ namespace EasyTrackerDomainModel.DataAccessLayer.Service
                 .Any(text => text != null && text.Contains(keyword))).ToList();
         }
 
+        /// <summary>
+        /// Find under the name Fetch: the page's view state keeps a search's parameter but not its
+        /// select method, so an export after a search calls Fetch with keyword.
+        /// </summary>
+        public List<Store> Fetch(string keyword)
+        {
+            return Find(keyword);
+        }
+
         /// <summary>Deletes a store without tasks: affectedRows 1; 0 when it still has tasks; -1 on an error.</summary>
         public void Delete(int storeId, out int affectedRows)
         {
