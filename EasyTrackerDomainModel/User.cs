@@ -29,6 +29,5 @@ namespace EasyTrackerDomainModel
         public string EmployeeCode { get; set; }
         /// <summary>1 = active, 0 = inactive.</summary>
         public int UserStatusId { get; set; }
-        public string Role { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace EasyTrackerDomainModel
     /// </summary>
     public class UserRepository
     {
-        internal const string Select = "SELECT * FROM Users";
+        private const string Select = "SELECT * FROM Users";
 
         private readonly CachedList<User> users = new CachedList<User>(() => DbHelper.Query(Select + " ORDER BY UserId", Map));
 
@@ -21,7 +21,7 @@ namespace EasyTrackerDomainModel
             get { return users.Items; }
         }
 
-        internal static User Map(IDataRecord record)
+        private static User Map(IDataRecord record)
         {
             return new User
             {
@@ -34,8 +34,7 @@ namespace EasyTrackerDomainModel
                 PhoneNumber = DbHelper.Text(record, "PhoneNumber"),
                 DeviceId = DbHelper.Text(record, "DeviceId"),
                 EmployeeCode = DbHelper.Text(record, "EmployeeCode"),
-                UserStatusId = DbHelper.Int(record, "UserStatusId"),
-                Role = DbHelper.Text(record, "Role")
+                UserStatusId = DbHelper.Int(record, "UserStatusId")
             };
         }
 
