@@ -30,11 +30,8 @@ namespace EasyTrackerDomainModel
             DbHelper.Execute("UPDATE Users SET DeviceId = @p0 WHERE UserName = @p1", deviceId, userName);
         }
 
-        /// <summary>The manager of a store whose manager is not found: the first Admin, or 0.</summary>
-        public static int DefaultManagerId
-        {
-            get { return Convert.ToInt32(DbHelper.Scalar("SELECT MIN(UserId) FROM Users WHERE Role = 'Admin'") ?? 0); }
-        }
+        /// <summary>The manager of a store whose manager is not found: none, the manager lists' empty item.</summary>
+        public const int DefaultManagerId = 0;
     }
 
     public static class TaskLogic

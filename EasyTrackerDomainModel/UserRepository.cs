@@ -21,6 +21,12 @@ namespace EasyTrackerDomainModel
             get { return users.Items; }
         }
 
+        /// <summary>The users with a name. A row without one is a site account made by Register, not an employee.</summary>
+        private IEnumerable<User> Employees
+        {
+            get { return All.Where(i => i.FullName != ""); }
+        }
+
         private static User Map(IDataRecord record)
         {
             return new User
@@ -72,19 +78,19 @@ namespace EasyTrackerDomainModel
 
         public IList<User> FetchByFullName(string fullName)
         {
-            return All.Where(i => i.FullName == fullName).ToList();
+            return Employees.Where(i => i.FullName == fullName).ToList();
         }
 
         /// <summary>Users whose full name or user name starts with the text.</summary>
         public IEnumerable<User> FetchByUserName(string prefix)
         {
             prefix = prefix ?? "";
-            return All.Where(i => i.FullName.StartsWith(prefix) || (i.UserName ?? "").StartsWith(prefix)).ToList();
+            return Employees.Where(i => i.FullName.StartsWith(prefix) || (i.UserName ?? "").StartsWith(prefix)).ToList();
         }
 
         public IEnumerable<User> FetchAll()
         {
-            return All.ToList();
+            return Employees.ToList();
         }
     }
 }

@@ -28,7 +28,9 @@
             </asp:TemplateField>
             <asp:TemplateField HeaderText="业务经理">
                 <EditItemTemplate>
-                    <asp:DropDownList ID="ddl_ManagerName" runat="server" DataSourceID="ds_Employee" DataTextField="FullName" DataValueField="UserId" />
+                    <asp:DropDownList ID="ddl_ManagerName" runat="server" DataSourceID="ds_Employee" DataTextField="FullName" DataValueField="UserId" AppendDataBoundItems="true">
+                        <asp:ListItem Value="0" Text="" />
+                    </asp:DropDownList>
                 </EditItemTemplate>
             </asp:TemplateField>
             <asp:TemplateField HeaderText="纬度">

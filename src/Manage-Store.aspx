@@ -94,7 +94,9 @@
         <asp:ListItem Value="1" Text="每天" />
     </asp:DropDownList><br />
     门店系统 <asp:DropDownList ID="ddl_ChainStoreId" runat="server" DataSourceID="ds_ChainStores" DataTextField="ChainStoreName" DataValueField="ChainStoreId" /><br />
-    业务经理 <asp:DropDownList ID="ddl_ManagerId" runat="server" DataSourceID="ds_Employee" DataTextField="FullName" DataValueField="UserId" /><br />
+    业务经理 <asp:DropDownList ID="ddl_ManagerId" runat="server" DataSourceID="ds_Employee" DataTextField="FullName" DataValueField="UserId" AppendDataBoundItems="true">
+        <asp:ListItem Value="0" Text="" />
+    </asp:DropDownList><br />
     纬度 <asp:TextBox ID="tb_Latitude" runat="server" /><asp:RequiredFieldValidator ID="rfv_Latitude" runat="server" ControlToValidate="tb_Latitude" ValidationGroup="insert" Text="*" /><br />
     经度 <asp:TextBox ID="tb_Longitude" runat="server" /><asp:RequiredFieldValidator ID="rfv_Longitude" runat="server" ControlToValidate="tb_Longitude" ValidationGroup="insert" Text="*" /><br />
     <input type="button" value="添加" onclick="insertStore()" /> <span id="insertStoreMessage"></span>

@@ -92,6 +92,18 @@ public class EmployeeTests(Site site)
     }
 
     [Fact]
+    public void ExportOfAllLeavesOutSiteAccountsAndImportsTheDeletedBack()
+    {
+        Add(site.Admin(), "员全导", "exportall");
+        var file = site.Admin().Get("/Manage-Employee.aspx").Post(button: "$btn_ExportEmployees").Bytes;
+        Assert.DoesNotContain(Xlsx.Rows(file), row => row.Contains(Site.AdminName));
+
+        site.Sql("DELETE FROM Users WHERE UserName = 'exportall'");
+        site.Admin().Get("/Manage-Employee.aspx").Post(button: "$btn_UploadEmployeeFromExcel", files: new() { ["$fu_UploadEmployee"] = ("e.xlsx", file) });
+        Assert.Equal("D-exportall", site.Sql("SELECT DeviceId FROM Users WHERE UserName = 'exportall'"));
+    }
+
+    [Fact]
     public void AddCallsTheServiceThenPostsBackInsertUserToShowTheEmployee()
     {
         var browser = Search("员新增");

@@ -12,7 +12,7 @@ public class StoreTests(Site site)
     private System.Text.Json.JsonElement Insert(Browser b, string name, object chain = null, object manager = null) => b.Call("Manage.asmx", "InsertStore", new
     {
         storeName = name, alias = "别名", street1 = "街", street2 = "", district = "区", city = "市", provience = "省", latitude = 39.1, longitude = 117.2,
-        phoneNumber = "1", importanceLevel = 0, chainStoreId = Convert.ToInt32(chain ?? 1), managerId = Convert.ToInt32(manager ?? 1)
+        phoneNumber = "1", importanceLevel = 0, chainStoreId = Convert.ToInt32(chain ?? 1), managerId = Convert.ToInt32(manager ?? 0)
     });
 
     private long NewStore(string name, object chain = null, object manager = null)
@@ -121,9 +121,9 @@ public class StoreTests(Site site)
         Assert.Contains("initMap( 'input[id$=tb_Latitude]', 'input[id$=tb_Longitude]' );", b.Html);
         Assert.Contains($"selected=\"selected\" value=\"{manager}\">s5编辑页经理", b.Html);
         var update = Link(b, "保存");
-        b.Post(new() { ["$tb_Latitude"] = "38", ["$ddl_ManagerName"] = "1", ["$ddl_ImportanceLevel"] = "1" }, target: update[0], argument: update[1]);
+        b.Post(new() { ["$tb_Latitude"] = "38", ["$ddl_ManagerName"] = "0", ["$ddl_ImportanceLevel"] = "1" }, target: update[0], argument: update[1]);
         Assert.Contains("已更新", b.Text);
-        Assert.Equal("38.0|1|1", Sql("SELECT Latitude || '|' || ManagerId || '|' || ImportanceLevel FROM Stores WHERE StoreId = $i", id));
+        Assert.Equal("38.0|0|1", Sql("SELECT Latitude || '|' || ManagerId || '|' || ImportanceLevel FROM Stores WHERE StoreId = $i", id));
         var cancel = Link(b, "取消");
         Assert.EndsWith("/Manage-Store.aspx", b.Post(target: cancel[0], argument: cancel[1]).Url);
     }
