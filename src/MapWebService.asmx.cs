@@ -191,7 +191,7 @@ namespace EasyTrackerSolution
                                             checkIn => checkIn.StoreId, 
                                             store => store.StoreId, 
                                             (checkIn, checkInGroup) => new {checkIn, checkInGroup}).SelectMany(
-				e => e.checkInGroup.DefaultIfEmpty(storeRepo.Fetch(e.checkIn.StoreId)), (e, s) => new
+				e => e.checkInGroup.DefaultIfEmpty(storeRepo.Fetch(e.checkIn.StoreId)).Where(s => s != null), (e, s) => new
 				{
 					StoreName = s.StoreName,
 					StoreId = s.StoreId,

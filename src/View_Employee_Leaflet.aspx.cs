@@ -89,11 +89,11 @@ namespace EasyTrackerSolution
             DateTime to;
             if (!DateTime.TryParse(hf_txtDateTo.Value, out to))
             {
-                to = DateTime.Now.Date.AddDays(1);
+                to = DateTime.Now.Date;
             }
 
             e.InputParameters["from"] = from.ToShortDateString();
-            e.InputParameters["to"] = to.ToShortDateString();
+            e.InputParameters["to"] = to.AddDays(1).ToShortDateString();
         }
     }
 }

@@ -105,6 +105,7 @@ namespace EasyTrackerSolution
         }
         protected void ds_StorePhotos_Selecting(object sender, ObjectDataSourceSelectingEventArgs e)
         {
+            e.Cancel = ddl_stores.SelectedItem == null;
             if (hf_txtDateFrom.Value == string.Empty)
             {
                 hf_txtDateFrom.Value = DateTime.Today.AddDays(-6).ToShortDateString();

@@ -101,11 +101,11 @@ public class EmployeeMapTests
     }
 
     [Fact]
-    public void GetTaskStatsGivesTheStoreOfEachCheckInWithItsCounts()
+    public void GetTaskStatsGivesTheStoreOfEachCheckInWithItsCountsAndLeavesOutStorelessOnes()
     {
-        var rows = Json("GetTaskStats", new { employeeId = a, from = "2020-03-03", to = "2020-03-04" }).EnumerateArray().ToList();
+        var rows = Json("GetTaskStats", new { employeeId = a, from = "2020-03-03", to = "2020-03-05" }).EnumerateArray().ToList();
         Assert.Equal(2, rows.Count);
-        Assert.All(rows, i => Assert.Equal("地图店一 39.1 1 1 地图甲", $"{i.GetProperty("StoreName")} {i.GetProperty("Latitude")} {i.GetProperty("PhotosCount")} {i.GetProperty("CheckInCount")} {i.GetProperty("Records")[0].GetProperty("managerName")}"));
+        Assert.All(rows, i => Assert.Equal("地图店一 39.1 1 2 地图甲", $"{i.GetProperty("StoreName")} {i.GetProperty("Latitude")} {i.GetProperty("PhotosCount")} {i.GetProperty("CheckInCount")} {i.GetProperty("Records")[0].GetProperty("managerName")}"));
     }
 
     [Fact]
@@ -157,8 +157,7 @@ public class EmployeeMapTests
     {
         var page = site.Admin().Get($"/View_Employee_Leaflet.aspx?EmployeeId={a}");
         page.Post(new() { ["$hf_txtDateFrom"] = "2020-03-02", ["$hf_txtDateTo"] = "2020-03-03" }, target: page.Name("$ddl_Employee"));
-        Assert.Contains("2020-03-02 10:00:00 地图店二 2020-03-02 09:03:00 地图店一 2020-03-02 09:00:00 地图店一 ", page.Text);
-        Assert.DoesNotContain("2020-03-03 09:00:00", page.Text);
+        Assert.Contains("店铺 2020-03-03 09:00:00 地图店一 2020-03-02 10:00:00 地图店二 2020-03-02 09:03:00 地图店一 2020-03-02 09:00:00 地图店一 ", page.Text);
 
         page.Post(target: page.Name("$ddl_Employee").Replace("ddl_Employee", "lnk_DownloadReport"));
         Assert.Equal("员工踩点统计", Xlsx.SheetName(page.Bytes));

@@ -159,6 +159,13 @@ public class StoreTests(Site site)
     }
 
     [Fact]
+    public void ViewStoreOpensEmptyOnASiteWithoutStores()
+    {
+        using var fresh = new Site();
+        Assert.Contains("照片 上一页 下一页 踩点 任务备注", fresh.Admin().Get("/View-Store.aspx").Text);
+    }
+
+    [Fact]
     public void PhotoLinksDownloadAndRemoveTheFile()
     {
         var id = NewStore("s5照片");
