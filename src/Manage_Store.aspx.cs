@@ -317,6 +317,7 @@ namespace EasyTrackerSolution
                 }
 
                 RepositoryHelper.LoadStores(this.Application);
+                gv_Store_Select();
             }
         }
 

@@ -27,7 +27,7 @@ namespace EasyTrackerSolution
         {
             if(Page.IsPostBack)
             {
-                // On a postback the grid is only rebound when the posting control is
+                // On a postback the grids are only rebound when the posting control is
                 // "InsertUserTask"; other postbacks rely on view state or rebind in their own
                 // handlers. A postback with no __EVENTTARGET value (a plain button submit) makes
                 // ToString throw on null.
@@ -36,6 +36,7 @@ namespace EasyTrackerSolution
                 if(string.Compare(controlName, "InsertUserTask")==0)
                 {
                     gv_UserTaskByUserId.DataBind();
+                    gv_UserTask.DataBind();
                 }
             }
             else
@@ -140,6 +141,7 @@ namespace EasyTrackerSolution
                     messager_Task.AlertMessage = "任务删除失败。。。";
                 }
             }
+            gv_UserTaskByUserId.DataBind();
         }
                
 
@@ -277,6 +279,8 @@ namespace EasyTrackerSolution
                     }
                 }
             }
+            gv_UserTaskByUserId.DataBind();
+            gv_UserTask.DataBind();
         }
 
     #endregion

@@ -40,6 +40,8 @@ namespace EasyTrackerSolution
 
         protected global::System.Web.UI.WebControls.LinkButton lnk_DownloadSample;
 
+        protected global::System.Web.UI.WebControls.GridView gv_UserTask;
+
         protected global::System.Web.UI.WebControls.ObjectDataSource ds_UserTask;
     }
 }

@@ -36,6 +36,25 @@
             </ItemTemplate>
         </asp:Repeater>
     </table>
+    <h3>踩点</h3>
+    <table id="checkInFigures">
+        <tr><th>今天</th><th>昨天</th><th>最近7天</th><th>本周</th><th>上周</th><th>最近30天</th><th>本月</th><th>上月</th></tr>
+        <tr></tr>
+    </table>
+    <table id="checkInMonths"><tr><th>年份</th></tr></table>
+    <script>
+        // Writes the check-in figures that the page keeps in its hidden fields into the two tables above.
+        $(function () {
+            $.each(['today', 'yesterday', 'last7days', 'thisWeek', 'lastWeek', 'last30days', 'thisMonth', 'lastMonth'], function (i, name) {
+                $('#checkInFigures tr:eq(1)').append($('<td/>').text($('input[id$=hf_' + name + ']').val()));
+            });
+            for (var month = 1; month <= 12; month++) $('#checkInMonths tr').append($('<th/>').text(month + '月'));
+            $.each(JSON.parse($('input[id$=hf_stats]').val() || '[]'), function (i, stat) {
+                var row = $('<tr/>').append($('<td/>').text(stat.year)).appendTo('#checkInMonths');
+                $.each(stat.value.split(','), function (j, count) { row.append($('<td/>').text(count)); });
+            });
+        });
+    </script>
     <asp:ObjectDataSource ID="ds_StoreMany" runat="server" TypeName="EasyTrackerDomainModel.DataAccessLayer.Service.StoreDataSource" SelectMethod="Fetch"
         OnSelected="ds_StoreMany_Selected">
         <SelectParameters><asp:Parameter Name="storeId" Type="Int32" DefaultValue="0" /></SelectParameters>

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -180,7 +181,7 @@ public class StoreTests(Site site)
     }
 
     [Fact]
-    public void ViewStoreAllCountsTheCheckInsOfTheStoresFound()
+    public void ViewStoreAllCountsTheCheckInsOfTheStoresFoundAndShowsTheFigures()
     {
         var id = NewStore("s5全部", Chain());
         Sql($"INSERT INTO CheckIns (UserId, StoreId, CheckInType, CreatedAt) VALUES (1, $i, 1, datetime('now', 'localtime')), (1, $i, 1, datetime('now', 'localtime')), (1, $i, 1, '{DateTime.Today.Year - 1}-03-05')", id);
@@ -188,6 +189,12 @@ public class StoreTests(Site site)
         Assert.Contains("找到 1 个店铺 店铺 门店系统 重要性 业务经理 纬度 经度 s5全部 s5连锁 普通", b.Text);
         Assert.Contains("hf_today\" value=\"2\"", b.Html);
         Assert.Contains($"year&quot;: {DateTime.Today.Year - 1}, &quot;value&quot; : &quot;0,0,1,0,", b.Html);
+        var page = Path.Combine(site.Root, "figures.html");
+        File.WriteAllText(page, b.Html.Replace("\"/Scripts/", "\"Scripts/"));
+        var chromium = Process.Start(new ProcessStartInfo("chromium", ["--headless", "--no-sandbox", "--disable-gpu", "--disable-background-networking", "--user-data-dir=" + site.Root + "/chromium", "--dump-dom", "file://" + page]) { RedirectStandardOutput = true });
+        var dom = Regex.Replace(Regex.Replace(chromium.StandardOutput.ReadToEnd(), "<[^>]+>", " "), @"\s+", " ");
+        Assert.Contains("今天 昨天 最近7天 本周 上周 最近30天 本月 上月 2 0 2 2 0 2 2 0 年份 1月", dom);
+        Assert.Contains($"{DateTime.Today.Year - 1} 0 0 1 0 0 0 0 0 0 0 0 0 {DateTime.Today.Year}", dom);
         b.Post(new() { ["$tb_SearchMany"] = "s5全部", ["$ddl_ChainStoreNames"] = "1" }, "$btn_SearchMany");
         Assert.Contains("找到 0 个店铺 ，没有符合条件的店铺。", b.Text);
         Assert.Contains("hf_today\" value=\"0\"", b.Html);
