@@ -6,7 +6,7 @@
         OnItemCommand="dv_EditEmployee_ItemCommand" OnItemUpdating="dv_EditEmployee_ItemUpdating" OnItemUpdated="dv_EditStore_ItemUpdated">
         <Fields>
             <asp:TemplateField HeaderText="姓名">
-                <EditItemTemplate><asp:TextBox ID="tb_FullName" runat="server" Text='<%# Eval("FullName") %>' /></EditItemTemplate>
+                <EditItemTemplate><asp:TextBox ID="tb_FullName" runat="server" Text='<%# Eval("FullName") %>' /><asp:RequiredFieldValidator ID="rfv_FullName" runat="server" ControlToValidate="tb_FullName" Text="*" /></EditItemTemplate>
             </asp:TemplateField>
             <asp:BoundField DataField="UserName" HeaderText="登录名" />
             <asp:BoundField DataField="PhoneNumber" HeaderText="电话" />

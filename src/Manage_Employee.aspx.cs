@@ -177,17 +177,23 @@ namespace EasyTrackerSolution
             // the sheet with the same name the export writes is used, so an exported file can be
             // imported again.
             DataTable haha = (ds.Tables.Count == 1) ? ds.Tables[0] : ds.Tables["员工资料"];
+            if (haha == null)
+            {
+                Reader.Close();
+                Response.Write("找不到 员工资料");
+                return;
+            }
 
             var employees =
                 from i
                 in haha.AsEnumerable()
+                // A row without a name is no employee and is skipped.
+                where !String.IsNullOrEmpty(i.Field<string>("员工名称"))
                 select new User()
                            {
                                // The first character of the name becomes LastName and the rest
                                // FirstName. For example, a three-character name yields a
-                               // one-character last name and a two-character first name. An empty
-                               // or missing name throws here during enumeration, which ends the
-                               // loop for the remaining rows.
+                               // one-character last name and a two-character first name.
                                FirstName = i.Field<string>("员工名称").Substring(1),
                                LastName = i.Field<string>("员工名称").Substring(0, 1),
                                UserName = i.Field<string>("登录名"),
@@ -212,9 +218,9 @@ namespace EasyTrackerSolution
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                Response.Write(HttpUtility.HtmlEncode(ex.Message));
             }
 
             Reader.Close();

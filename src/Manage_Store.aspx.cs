@@ -241,13 +241,18 @@ namespace EasyTrackerSolution
                 excelReader.IsFirstRowAsColumnNames = true;
                 DataSet result = excelReader.AsDataSet();
                 DataTable table = result.Tables.Count == 1 ? result.Tables[0] : result.Tables["店铺资料"];
+                if (table == null)
+                {
+                    Response.Write("找不到 店铺资料");
+                    return;
+                }
 
                 IEnumerable<StoreReportItem> storeImports = from DataRow row in table.AsEnumerable()
                                                             select new StoreReportItem()
                                                             {
                                                                 ChainStoreName = row.Field<String>("门店系统"),
                                                                 StoreCode = Convert.ToString(row["门店编码"]),
-                                                                Alias = row.Field<String>("门店组号").ToString(),
+                                                                Alias = Convert.ToString(row["门店组号"]),
                                                                 StoreName = row.Field<String>("门店"),
                                                                 Address = row.Field<String>("地址"),
                                                                 LocationDescription = row.Field<String>("GPS点"),
@@ -260,23 +265,24 @@ namespace EasyTrackerSolution
 
                 foreach (StoreReportItem storeReportItem in storeImports)
                 {
-                    Store store;
-                    if (storeRepository.ExistsName(storeReportItem.StoreName))
-                    {
-                        store = storeRepository.FetchByName(storeReportItem.StoreName).First();
-                        Response.Write(HttpUtility.HtmlEncode(storeReportItem.StoreName) + " failed. Already exists.");
-                    }
-                    else
-                    {
-                        store = new Store(
-                            storeReportItem.StoreName,
-                            new Address(storeReportItem.StoreName, storeReportItem.Address, "", "", "", ""),
-                            new Coordinate(Convert.ToDecimal(storeReportItem.LocationDescription.Split(',')[0]), Convert.ToDecimal(storeReportItem.LocationDescription.Split(',')[1])),
-                            storeReportItem.PhoneNumber);
-                    }
-
                     try
                     {
+                        Store store;
+                        if (storeRepository.ExistsName(storeReportItem.StoreName))
+                        {
+                            store = storeRepository.FetchByName(storeReportItem.StoreName).First();
+                            Response.Write(HttpUtility.HtmlEncode(storeReportItem.StoreName) + " failed. Already exists.");
+                            continue;
+                        }
+                        else
+                        {
+                            store = new Store(
+                                storeReportItem.StoreName,
+                                new Address(storeReportItem.StoreName, storeReportItem.Address, "", "", "", ""),
+                                new Coordinate(Convert.ToDecimal(storeReportItem.LocationDescription.Split(',')[0]), Convert.ToDecimal(storeReportItem.LocationDescription.Split(',')[1])),
+                                storeReportItem.PhoneNumber);
+                        }
+
                         store.ImportanceLevel = StoreImportanceLevel.EveryDay;
                         if (ChainStoreRepository.Instance.ChainStores.ContainsValue(storeReportItem.ChainStoreName))
                         {

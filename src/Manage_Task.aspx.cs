@@ -29,9 +29,8 @@ namespace EasyTrackerSolution
             {
                 // On a postback the grids are only rebound when the posting control is
                 // "InsertUserTask"; other postbacks rely on view state or rebind in their own
-                // handlers. A postback with no __EVENTTARGET value (a plain button submit) makes
-                // ToString throw on null.
-                var controlName = Request["__EVENTTARGET"].ToString();
+                // handlers. A postback with no __EVENTTARGET value gives null, which matches nothing.
+                var controlName = Request["__EVENTTARGET"];
 
                 if(string.Compare(controlName, "InsertUserTask")==0)
                 {
@@ -78,10 +77,9 @@ namespace EasyTrackerSolution
             var taskRepo = new TaskRepository();
 
             // 取出选中的 store id 
-            var storeIds = (gv_UserTaskByUserId.Rows[e.RowIndex].FindControl("hf_storeIdAll") as HiddenField).Value.Split(',').ToArray();
+            var storeIds = (gv_UserTaskByUserId.Rows[e.RowIndex].FindControl("hf_storeIdAll") as HiddenField).Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToArray();
 
-            // An empty hidden field splits to one empty string, which makes Convert.ToInt32 throw
-            // before anything is written.
+            // An empty hidden field gives no store ids, so every task of the user is deleted below.
             var user_id = Convert.ToInt32(e.Keys["user_id"]);
 
             List<Task> taskStoreList = TaskLogic.FetchByUserId(user_id).ToList();
@@ -228,8 +226,13 @@ namespace EasyTrackerSolution
                 var excelSets = excelReader.AsDataSet();
 
                 // A workbook with several sheets must name the task sheet "布置任务", the same name
-                // the export writes; otherwise excelData is null.
+                // the export writes; otherwise nothing is imported.
                 var excelData = excelSets.Tables.Count == 1 ? excelSets.Tables[0] : excelSets.Tables["布置任务"];
+                if (excelData == null)
+                {
+                    Response.Write("<li class='import-failed'><span class='reason'>找不到 布置任务</span></li>");
+                    return;
+                }
 
                 // With the first row used as headers, the columns are looked up by the Chinese
                 // header names, so a renamed header makes Field throw.

@@ -27,7 +27,7 @@ namespace EasyTrackerSolution
                     while (reader.Peek() >= 0)
                     {
                         var arraystring = reader.ReadLine().Split('\t');
-                        if (arraystring.Count() != 3) continue;
+                        if (arraystring.Count() != 3 || arraystring[1] == "") continue;
                         var employeeCode = arraystring[0];
                         var fullName = arraystring[1];
                         var mobilePhone = arraystring[2];
@@ -41,8 +41,8 @@ namespace EasyTrackerSolution
                         else
                         {
                             // The first character is taken as the family name and the rest as the
-                            // given name. An empty name field makes Substring(0, 1) throw and
-                            // stops the import. The phone is passed in two argument positions.
+                            // given name; a line with an empty name field was skipped above. The
+                            // phone is passed in two argument positions.
                             var user = new User(fullName.Substring(1), fullName.Substring(0, 1), mobilePhone, "", mobilePhone);
                             user.EmployeeCode = employeeCode;
 

@@ -38,8 +38,13 @@ namespace EasyTrackerSolution
                         var salias = arraystring[2];
                         var sname = arraystring[3];
                         var saddress = arraystring[4];
-                        // Field 5 must hold "longitude,latitude". If it has no comma, Split gives
-                        // one element and reading index 1 throws, which ends the whole import.
+                        // Field 5 must hold "longitude,latitude". A line without the comma is
+                        // reported as failed and skipped.
+                        if (!arraystring[5].Contains(","))
+                        {
+                            Response.Write(Server.HtmlEncode(arraystring[3]) + " failed");
+                            continue;
+                        }
                         var longitude = arraystring[5].Split(',')[0];
                         var latitude = arraystring[5].Split(',')[1];
                         var categoryName = arraystring[6];

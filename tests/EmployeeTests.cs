@@ -104,6 +104,15 @@ public class EmployeeTests(Site site)
     }
 
     [Fact]
+    public void ImportGoesOnPastARowWithoutAName()
+    {
+        var file = Xlsx.Build("员工资料", ["设备号", "员工名称", "登录名"], ["D-1", "", "noname"], ["D-2", "员无名后", "afternoname"]);
+        var browser = site.Admin().Get("/Manage-Employee.aspx").Post(button: "$btn_UploadEmployeeFromExcel", files: new() { ["$fu_UploadEmployee"] = ("e.xlsx", file) });
+        Assert.StartsWith("员无名后 success<", browser.Html);
+        Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM Users WHERE UserName = 'noname'"));
+    }
+
+    [Fact]
     public void AddCallsTheServiceThenPostsBackInsertUserToShowTheEmployee()
     {
         var browser = Search("员新增");
@@ -140,11 +149,14 @@ public class EmployeeTests(Site site)
         Add(site.Admin(), "员详细", "detail1");
         var id = site.Sql("SELECT UserId FROM Users WHERE UserName = 'detail1'");
         var browser = site.Admin().Get($"/Edit-Employee.aspx?id={id}");
-        browser.Post(new() { ["$tb_FullName"] = "欧阳详细", ["$ddl_UserStatus"] = "0" }, target: Target(browser, @")&#39;,&#39;&#39;\)"">更新"));
+        var update = Target(browser, @")&#39;,&#39;&#39;\)"">更新");
+        browser.Post(new() { ["$tb_FullName"] = "欧阳详细", ["$ddl_UserStatus"] = "0" }, target: update);
 
         Assert.Contains("已更新", browser.Text);
         Assert.Contains("href=\"Manage-Employee.aspx\"", browser.Html);
         Assert.Equal("欧|阳详细|0", site.Sql("SELECT LastName || '|' || FirstName || '|' || UserStatusId FROM Users WHERE UserId = $id", ("$id", id)));
+        browser.Post(new() { ["$tb_FullName"] = "" }, target: update);
+        Assert.Equal("欧阳详细", site.Sql("SELECT LastName || FirstName FROM Users WHERE UserId = $id", ("$id", id)));
         Assert.EndsWith("/Manage-Employee.aspx", browser.Post(target: "ctl00$MainContent$dv_EditEmployee", argument: "Cancel$0").Url);
     }
 
@@ -152,7 +164,7 @@ public class EmployeeTests(Site site)
     public void UploadNewEmployeesAddsEachLineAndReportsDuplicates()
     {
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        var text = Encoding.GetEncoding("GB2312").GetBytes("E1\t员上传\t13900000001\nE2\t员上传\t13900000002\nE3\t员跳过\n");
+        var text = Encoding.GetEncoding("GB2312").GetBytes("E1\t员上传\t13900000001\nE4\t\t13900000004\nE2\t员上传\t13900000002\nE3\t员跳过\n");
         var browser = site.Admin().Get("/Upload_New_Employees.aspx");
         browser.Post(button: "$btn_UploadStore", files: new() { ["$fu_UploadStore"] = ("e.txt", text) });
 

@@ -103,6 +103,20 @@ public class StoreTests(Site site)
     }
 
     [Fact]
+    public void ImportLeavesAnExistingStoreAndGoesOnPastABadRow()
+    {
+        var manager = NewUser("已有经理");
+        NewStore("s5已有");
+        var header = Xlsx.Rows(site.Admin().Get("/Download_Sample.aspx?type=store").Bytes)[0];
+        var upload = Xlsx.Build("店铺资料", header, ["物美", "1", "新别名", "s5已有", "路", "39,117", "", "s5已有经理"],
+            ["物美", "2", "A", "s5无坐标", "路", "39", "", ""], ["物美", "3", null, "s5无组号", "路", "39,117", "", ""]);
+        var html = site.Admin().Get("/Manage-Store.aspx").Post(button: "$btn_UploadStoreFromExcel", files: new() { ["$fu_UploadStore"] = ("s.xlsx", upload) }).Html;
+        Assert.Contains("s5已有 failed. Already exists.s5无坐标 failed. ", html);
+        Assert.Contains("s5无组号 successful", html);
+        Assert.Equal("别名|0|", site.Sql("SELECT Alias || '|' || (SELECT COUNT(*) FROM Tasks WHERE UserId = $m) || '|' || (SELECT Alias FROM Stores WHERE StoreName = 's5无组号') FROM Stores WHERE StoreName = 's5已有'", ("$m", manager)));
+    }
+
+    [Fact]
     public void AddCallsInsertStoreThenPostsBack()
     {
         var b = site.Admin().Get("/Manage-Store.aspx").Post(new() { ["$ddl_ChangePageCount"] = "50" }, target: "ctl00$MainContent$ddl_ChangePageCount");
@@ -135,9 +149,9 @@ public class StoreTests(Site site)
         var visitor = NewUser("上传访客");
         NewStore("s5上传旧");
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        var text = Encoding.GetEncoding("GB2312").GetBytes("物美\t1\tA\ts5上传新\t路\t39.2,117.1\t类\t无\ts5上传访客\t\t\r\n物美\t2\tB\ts5上传旧\t路\t39,117\t类\t\t\t\t");
+        var text = Encoding.GetEncoding("GB2312").GetBytes("物美\t3\tC\ts5上传无坐标\t路\t39\t类\t\t\t\t\r\n物美\t1\tA\ts5上传新\t路\t39.2,117.1\t类\t无\ts5上传访客\t\t\r\n物美\t2\tB\ts5上传旧\t路\t39,117\t类\t\t\t\t");
         var b = site.Admin().Get("/Upload_New_Stores.aspx").Post(button: "$btn_UploadStore", files: new() { ["$fu_UploadStore"] = ("s.txt", text) });
-        Assert.Contains("s5上传新 successfuls5上传旧 failed", b.Text);
+        Assert.Contains("s5上传无坐标 faileds5上传新 successfuls5上传旧 failed", b.Text);
         Assert.Contains("s5上传新", b.Call("Manage.asmx", "GetStoreName", new { name_startsWith = "s5上传", maxRows = 10 }).GetString());
         Assert.Equal(1L, Sql("SELECT COUNT(*) FROM Tasks t JOIN Stores s ON s.StoreId = t.StoreId WHERE s.StoreName = 's5上传新' AND t.UserId = $i", visitor));
     }

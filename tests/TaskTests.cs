@@ -61,6 +61,8 @@ public class TaskTests(Site site)
         Assert.Contains("编辑店2, 编辑店3", admin.Text);
         admin.Post(target: Grid, argument: "Edit$0").Post(target: Grid, argument: "Cancel$0");
         Assert.DoesNotContain("ctl02$hf_storeIdAll", admin.Html);
+        admin.Post(target: Grid, argument: "Edit$0").Post(new() { ["ctl02$hf_storeIdAll"] = "" }, target: update);
+        Assert.Equal("", StoresOf(user));
     }
 
     [Fact]
