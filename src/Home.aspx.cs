@@ -34,7 +34,7 @@ namespace EasyTrackerSolution
         {
             String apkName = "LocationTrackerV2.apk";
             String filepath = Server.MapPath("Resources/LocationTrackerV2.apk");
-            FileStream fs = new FileStream(filepath, FileMode.Open);
+            FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read);
             byte[] bt = new byte[(int)fs.Length];
             fs.Read(bt, 0, bt.Length);
             fs.Close();

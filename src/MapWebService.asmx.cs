@@ -197,9 +197,9 @@ namespace EasyTrackerSolution
 					StoreId = s.StoreId,
 					Latitude = s.Latitude,
 					Longitude = s.Longitude,
-					PhotosCount = checkIns.Count(i=>i.TheUpdateType == UpdateType.Photo),
-					CheckInCount = checkIns.Count(i => i.TheUpdateType == UpdateType.CheckIn),
-					Records = checkIns.Where(i => i.TheUpdateType == UpdateType.CheckIn).ToList().Select(time=> new {time=time.CreatedAt , managerId=time.UserId , managerName = time.UserFullName})
+					PhotosCount = checkIns.Count(i=>i.TheUpdateType == UpdateType.Photo && i.StoreId == s.StoreId),
+					CheckInCount = checkIns.Count(i => i.TheUpdateType == UpdateType.CheckIn && i.StoreId == s.StoreId),
+					Records = checkIns.Where(i => i.TheUpdateType == UpdateType.CheckIn && i.StoreId == s.StoreId).ToList().Select(time=> new {time=time.CreatedAt , managerId=time.UserId , managerName = time.UserFullName})
 				});
 		    return JsonConvert.SerializeObject(results);
 		}
@@ -375,7 +375,7 @@ namespace EasyTrackerSolution
 														   {
 															   e.task.StoreId,
 															   e.task.StoreName,
-															   PhotoTaken = photoRepo.FetchByStoreId(e.task.StoreId, fromDate, to, 100).Count(i=>i.UserId == employeeId) > 0,
+															   PhotoTaken = photoRepo.FetchByStoreId(e.task.StoreId, fromDate, to, int.MaxValue).Count(i=>i.UserId == employeeId) > 0,
 														   })
 									});
 

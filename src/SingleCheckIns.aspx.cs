@@ -14,7 +14,11 @@ namespace EasyTrackerSolution
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            gv_SingleCheckIn.DataBind();
+            // A postback keeps the rows it was sent from, so a row's button adds that row's check-in.
+            if (!IsPostBack)
+            {
+                gv_SingleCheckIn.DataBind();
+            }
         }
 
         protected void gv_SingleCheckIn_DataBinding(object sender, EventArgs e)
@@ -44,8 +48,7 @@ namespace EasyTrackerSolution
 
         protected void gv_SingleCheckIn_RowCommand(object sender, GridViewCommandEventArgs e)
         {
-            // Clicking the button twice inserts duplicate tasks, since nothing checks for an
-            // existing one.
+            // A store that is already one of the employee's tasks is not added again.
             if (e.CommandName == "addToTask")
             {
                 var CheckInId = Convert.ToInt32(e.CommandArgument);
@@ -59,7 +62,10 @@ namespace EasyTrackerSolution
                 // Uses the description "", matching the task created when editing.
                 var task = new Task(SingleCheckIn.UserId, SingleCheckIn.StoreId.Value, "");
 
-                taskRepo.Insert(task);
+                if (!TaskLogic.FetchByUserId(task.UserId).Any(i => i.StoreId == task.StoreId))
+                {
+                    taskRepo.Insert(task);
+                }
             }
         }
     }

@@ -44,11 +44,18 @@ namespace EasyTrackerSolution
         protected void btn_DownloadReport_Click(object sender, EventArgs e)
         {
             int userId = Convert.ToInt32(ddl_Employee.SelectedValue);
+            // Without chosen dates the report covers the same days as the task list.
             DateTime from;
-            DateTime.TryParse(hf_txtDateFrom.Value, out from);
+            if (!DateTime.TryParse(hf_txtDateFrom.Value, out from))
+            {
+                from = DateTime.Now.Date.AddDays(-5);
+            }
 
             DateTime to;
-            DateTime.TryParse(hf_txtDateTo.Value, out to);
+            if (!DateTime.TryParse(hf_txtDateTo.Value, out to))
+            {
+                to = DateTime.Now.Date;
+            }
 
             IEnumerable<UpdateStream> userCheckIns = CheckInLogic.FetchTaskCheckInByUserId(userId, from, to.AddDays(1));
             IEnumerable<CheckInReportItemByUser> checkInStatByUser = CheckInLogic.FetchCheckInsStatByUserId(userId, from, to.AddDays(1));

@@ -101,11 +101,11 @@ public class EmployeeMapTests
     }
 
     [Fact]
-    public void GetTaskStatsGivesTheStoreOfEachCheckInWithItsCountsAndLeavesOutStorelessOnes()
+    public void GetTaskStatsGivesTheStoreOfEachCheckInWithItsOwnCountsAndLeavesOutStorelessOnes()
     {
-        var rows = Json("GetTaskStats", new { employeeId = a, from = "2020-03-03", to = "2020-03-05" }).EnumerateArray().ToList();
-        Assert.Equal(2, rows.Count);
-        Assert.All(rows, i => Assert.Equal("地图店一 39.1 1 2 地图甲", $"{i.GetProperty("StoreName")} {i.GetProperty("Latitude")} {i.GetProperty("PhotosCount")} {i.GetProperty("CheckInCount")} {i.GetProperty("Records")[0].GetProperty("managerName")}"));
+        var rows = Json("GetTaskStats", new { employeeId = a, from = "2020-03-02", to = "2020-03-05" }).EnumerateArray().ToList();
+        Assert.Equal(6, rows.Count);
+        Assert.Equal(["地图店一 39.1 2 3 3 地图甲", "地图店二 39.2 0 1 1 地图甲"], rows.Select(i => $"{i.GetProperty("StoreName")} {i.GetProperty("Latitude")} {i.GetProperty("PhotosCount")} {i.GetProperty("CheckInCount")} {i.GetProperty("Records").GetArrayLength()} {i.GetProperty("Records")[0].GetProperty("managerName")}").Distinct());
     }
 
     [Fact]

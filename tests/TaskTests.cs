@@ -156,6 +156,7 @@ public class TaskTests(Site site)
         Assert.DoesNotContain("单独店2", admin.Text);
         Assert.DoesNotContain("单独店3", admin.Text);
 
+        site.Sql($"INSERT INTO CheckIns (UserId, StoreId, CheckInType, CreatedAt) VALUES ({user}, {s[1]}, 2, datetime('now', 'localtime', '+1 minute'))");
         admin.Post(target: RowControl(admin, "单独店1", @"__doPostBack\(&#39;([^&]*)&#39;"));
 
         Assert.Equal($"{s[0]}", StoresOf(user));
