@@ -270,7 +270,6 @@ namespace EasyTrackerSolution
                         Store store;
                         if (storeRepository.ExistsName(storeReportItem.StoreName))
                         {
-                            store = storeRepository.FetchByName(storeReportItem.StoreName).First();
                             Response.Write(HttpUtility.HtmlEncode(storeReportItem.StoreName) + " failed. Already exists.");
                             continue;
                         }

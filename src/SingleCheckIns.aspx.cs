@@ -62,7 +62,7 @@ namespace EasyTrackerSolution
                 // Uses the description "", matching the task created when editing.
                 var task = new Task(SingleCheckIn.UserId, SingleCheckIn.StoreId.Value, "");
 
-                if (!TaskLogic.FetchByUserId(task.UserId).Any(i => i.StoreId == task.StoreId))
+                if (!taskRepo.FetchByUserId(task.UserId).Any(i => i.StoreId == task.StoreId))
                 {
                     taskRepo.Insert(task);
                 }

@@ -42,7 +42,7 @@ namespace EasyTrackerSolution
                         // reported as failed and skipped.
                         if (!arraystring[5].Contains(","))
                         {
-                            Response.Write(Server.HtmlEncode(arraystring[3]) + " failed");
+                            Response.Write(Server.HtmlEncode(sname) + " failed");
                             continue;
                         }
                         var longitude = arraystring[5].Split(',')[0];
