@@ -44,14 +44,14 @@ namespace EasyTrackerSolution
             {
                 // CommandArgument is parsed as an integer and passed straight to Fetch as the
                 // employee key.
-                int rowIndex = Convert.ToInt32(e.CommandArgument);
+                int userId = Convert.ToInt32(e.CommandArgument);
 
                 UserRepository EmployeeRepo =
                     RepositoryHelper.FetchEmployee(HttpContext.Current.Application);
                 StoreRepository StoreRepo =
                     RepositoryHelper.FetchStore(HttpContext.Current.Application);
 
-                User employee = EmployeeRepo.Fetch(rowIndex);
+                User employee = EmployeeRepo.Fetch(userId);
                 EmployeeRepo.HardDelete(employee);
                 // Deleted employees are reloaded into the application-level cache before
                 // rebinding, so the grid does not show stale rows.
@@ -176,8 +176,8 @@ namespace EasyTrackerSolution
             // A workbook with a single sheet is read whatever the sheet is called. Otherwise only
             // the sheet with the same name the export writes is used, so an exported file can be
             // imported again.
-            DataTable haha = (ds.Tables.Count == 1) ? ds.Tables[0] : ds.Tables["员工资料"];
-            if (haha == null)
+            DataTable employeeTable = (ds.Tables.Count == 1) ? ds.Tables[0] : ds.Tables["员工资料"];
+            if (employeeTable == null)
             {
                 Reader.Close();
                 Response.Write("找不到 员工资料");
@@ -186,7 +186,7 @@ namespace EasyTrackerSolution
 
             var employees =
                 from i
-                in haha.AsEnumerable()
+                in employeeTable.AsEnumerable()
                 // A row without a name is no employee and is skipped.
                 where !String.IsNullOrEmpty(i.Field<string>("员工名称"))
                 select new User()

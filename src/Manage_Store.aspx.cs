@@ -150,12 +150,12 @@ namespace EasyTrackerSolution
             object affectedRows = e.OutputParameters["affectedRows"];
             if (null != affectedRows)
             {
-                int effectedNumber = (int)affectedRows;
-                if (effectedNumber == 0)
+                int affectedNumber = (int)affectedRows;
+                if (affectedNumber == 0)
                 {
                     messager.AlertMessage = "不能删除该店铺，该店铺已分配给其他员工定期踩点。";
                 }
-                else if (effectedNumber > 0)
+                else if (affectedNumber > 0)
                 {
                     messager.AlertMessage = "删除成功！";
                 }

@@ -20,8 +20,8 @@ namespace EasyTrackerSolution
         /// Indexes into mv_SearchTask's views: 0 shows the search box, 1 shows the result view with
         /// the reset button.
         /// </summary>
-        private const int Search_Task_by_Store = 0;
-        private const int Search_Task_by_Employee = 1;
+        private const int Search_Task_View = 0;
+        private const int Search_Task_Result_View = 1;
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -90,17 +90,17 @@ namespace EasyTrackerSolution
             // 添加 新出现的 store   
             foreach(var id in storeIds)
             {
-                var tmp = Convert.ToInt32(id);
+                var storeId = Convert.ToInt32(id);
 
-                if(!oldStoreIds.Contains(tmp))
+                if(!oldStoreIds.Contains(storeId))
                 {
-                    taskRepo.Insert(new Task(user_id, tmp,""));
+                    taskRepo.Insert(new Task(user_id, storeId,""));
                 } else
                 {
                     // Each kept store is removed here, so after the loop the list holds only
                     // stores that were deselected. A store id listed twice is kept once and its
                     // duplicate is inserted again.
-                    oldStoreIds.Remove(tmp);
+                    oldStoreIds.Remove(storeId);
                 }
             }
 
@@ -156,7 +156,7 @@ namespace EasyTrackerSolution
             // together with the reset button.
             gv_UserTaskByUserId.DataBind();           
 
-            mv_SearchTask.ActiveViewIndex = Search_Task_by_Employee;
+            mv_SearchTask.ActiveViewIndex = Search_Task_Result_View;
         }
 
 
@@ -165,7 +165,7 @@ namespace EasyTrackerSolution
             // Clearing the text first makes the rebind below list every task again.
             tb_SearchTask.Text = "";
 
-            mv_SearchTask.ActiveViewIndex = Search_Task_by_Store;
+            mv_SearchTask.ActiveViewIndex = Search_Task_View;
 
             gv_UserTaskByUserId.DataBind();
         }
@@ -250,7 +250,7 @@ namespace EasyTrackerSolution
 
                 foreach(var taskReportItem in taskSheet)
                 {
-                    var tmp_task = new Task();
+                    var newTask = new Task();
 
                     // A store only matches when both its name and its chain name agree. Rows that
                     // fail are reported and skipped, and the rest of the import continues.
@@ -266,13 +266,13 @@ namespace EasyTrackerSolution
                         // stopping the other rows.
                         try
                         {
-                            tmp_task.StoreId = storeRepo.FetchByName(taskReportItem.StoreName).Where(i => i.ChainStoreName == taskReportItem.ChainStoreName).First().StoreId;
+                            newTask.StoreId = storeRepo.FetchByName(taskReportItem.StoreName).Where(i => i.ChainStoreName == taskReportItem.ChainStoreName).First().StoreId;
 
                             // When several employees share a full name, the first match is used.
-                            tmp_task.UserId = userRepo.FetchByFullName(taskReportItem.EmployeeName).First().UserId;
-                            tmp_task.Description = taskReportItem.TaskDescription;
+                            newTask.UserId = userRepo.FetchByFullName(taskReportItem.EmployeeName).First().UserId;
+                            newTask.Description = taskReportItem.TaskDescription;
 
-                            taskRepo.Insert(tmp_task);
+                            taskRepo.Insert(newTask);
 
                             Response.Write(String.Format("<li class='import-success'><span > {0} 在 {1} </span></li>", HttpUtility.HtmlEncode(taskReportItem.EmployeeName), HttpUtility.HtmlEncode(taskReportItem.StoreName)));
                         } catch(Exception ex)

@@ -199,7 +199,7 @@ namespace EasyTrackerSolution
 					Longitude = s.Longitude,
 					PhotosCount = checkIns.Count(i=>i.TheUpdateType == UpdateType.Photo && i.StoreId == s.StoreId),
 					CheckInCount = checkIns.Count(i => i.TheUpdateType == UpdateType.CheckIn && i.StoreId == s.StoreId),
-					Records = checkIns.Where(i => i.TheUpdateType == UpdateType.CheckIn && i.StoreId == s.StoreId).ToList().Select(time=> new {time=time.CreatedAt , managerId=time.UserId , managerName = time.UserFullName})
+					Records = checkIns.Where(i => i.TheUpdateType == UpdateType.CheckIn && i.StoreId == s.StoreId).ToList().Select(checkIn=> new {time=checkIn.CreatedAt , managerId=checkIn.UserId , managerName = checkIn.UserFullName})
 				});
 		    return JsonConvert.SerializeObject(results);
 		}

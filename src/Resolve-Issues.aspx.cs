@@ -21,8 +21,8 @@ namespace EasyTrackerSolution
 
         protected void gv_Issue_DataBinding(object sender, EventArgs e)
         {
-            IssueRepository storeRepository =  new IssueRepository();
-            gv_Issue.DataSource = storeRepository.FetchByDate(DateTime.Now.AddDays(-7), DateTime.Now.AddDays(1)).Select(
+            IssueRepository issueRepository =  new IssueRepository();
+            gv_Issue.DataSource = issueRepository.FetchByDate(DateTime.Now.AddDays(-7), DateTime.Now.AddDays(1)).Select(
                 issue => new
                 {
                     StoreId = issue.StoreId,

@@ -27,27 +27,27 @@ namespace EasyTrackerSolution
             {
                 // The upload is decoded as GB2312. A file saved in another encoding gives garbled
                 // names, and then the name lookups below find no match.
-                using (var readerName = new StreamReader(fu_UploadStore.PostedFile.InputStream, Encoding.GetEncoding("GB2312")))
+                using (var reader = new StreamReader(fu_UploadStore.PostedFile.InputStream, Encoding.GetEncoding("GB2312")))
                 {
-                    while (readerName.Peek() >= 0)
+                    while (reader.Peek() >= 0)
                     {
-                        var arraystring = readerName.ReadLine().Split('\t');
+                        var arraystring = reader.ReadLine().Split('\t');
                         if (arraystring.Count() != 11) continue;
                         var chainStoreName = arraystring[0];
                         var scode = arraystring[1];
                         var salias = arraystring[2];
                         var sname = arraystring[3];
                         var saddress = arraystring[4];
-                        // Field 5 must hold "longitude,latitude". A line without the comma is
+                        // Field 5 must hold "latitude,longitude". A line without the comma is
                         // reported as failed and skipped.
                         if (!arraystring[5].Contains(","))
                         {
                             Response.Write(Server.HtmlEncode(sname) + " failed");
                             continue;
                         }
-                        var longitude = arraystring[5].Split(',')[0];
-                        var latitude = arraystring[5].Split(',')[1];
-                        var categoryName = arraystring[6];
+                        var latitude = arraystring[5].Split(',')[0];
+                        var longitude = arraystring[5].Split(',')[1];
+                        var phoneNumber = arraystring[6];
                         var managerName = arraystring[7];
                         var visitorName1 = arraystring[8];
                         var visitorName2 = arraystring[9];
@@ -65,7 +65,7 @@ namespace EasyTrackerSolution
 
                             // Convert.ToDecimal uses the server's current culture, so the decimal
                             // separator in the file must match it.
-                            store = new Store(sname, new Address(sname, saddress, "", "", "", ""), new Coordinate(Convert.ToDecimal(longitude), Convert.ToDecimal(latitude)), categoryName);
+                            store = new Store(sname, new Address(sname, saddress, "", "", "", ""), new Coordinate(Convert.ToDecimal(latitude), Convert.ToDecimal(longitude)), phoneNumber);
 
                             store.ImportanceLevel = StoreImportanceLevel.Normal;
 

@@ -120,7 +120,7 @@ namespace EasyTrackerSolution
             // get total number of store photos from data source. It's an out parameter
             int storePhotosCount = (int)e.OutputParameters["StorePhotosCount"];
 
-            string categoryName = this.ddl_stores.SelectedItem.Text;
+            string storeName = this.ddl_stores.SelectedItem.Text;
 
             int pageIndex = 0;
             if (!String.IsNullOrEmpty(Request.QueryString["PageIndex"]))
@@ -132,39 +132,39 @@ namespace EasyTrackerSolution
 
             int pageSize = 12;
 
-            UpdateTitles(categoryName);
+            UpdateTitles(storeName);
             UpdatePagerLocation(pageIndex, pageSize, storePhotosCount);
             UpdateNextPrevLinks(storeId, pageIndex, pageSize, storePhotosCount);
         }
-        private void UpdatePagerLocation(int pageIndex, int pageSize, int productCount)
+        private void UpdatePagerLocation(int pageIndex, int pageSize, int photoCount)
         {
             int firstDisplayedItemIndex = pageIndex * pageSize + 1;
             int lastDisplayedItemIndex = pageIndex * pageSize + pageSize;
-            if (lastDisplayedItemIndex > productCount)
-                lastDisplayedItemIndex = productCount;
+            if (lastDisplayedItemIndex > photoCount)
+                lastDisplayedItemIndex = photoCount;
 
             // decide when to show next and previous pager links and pager values (1-5 of 16)
-            bool showNavigation = productCount > 0 ? true : false;
+            bool showNavigation = photoCount > 0 ? true : false;
             if (showNavigation)
             {
-                PagerLocation.Text = productCount + " 张照片中的第 " + firstDisplayedItemIndex + "-" + lastDisplayedItemIndex + " 张";
+                PagerLocation.Text = photoCount + " 张照片中的第 " + firstDisplayedItemIndex + "-" + lastDisplayedItemIndex + " 张";
             }
             else
             {
                 PagerLocation.Text = "该店铺还没有相关照片";
             }
         }
-        private void UpdateNextPrevLinks(int categoryId, int pageIndex, int pageSize, int productCount)
+        private void UpdateNextPrevLinks(int storeId, int pageIndex, int pageSize, int photoCount)
         {
             String PageLinkTemplate = "View-Store.aspx?StoreId={0}&PageIndex={1}";
 
             // create Prev hyperlink & show or hide it
-            PreviousPageNav.HRef = String.Format(PageLinkTemplate, categoryId, pageIndex - 1);
+            PreviousPageNav.HRef = String.Format(PageLinkTemplate, storeId, pageIndex - 1);
             PreviousPageNav.Visible = pageIndex > 0 ? true : false;
 
             // create Next hyperlink & show or hide it
-            NextPageNav.HRef = String.Format(PageLinkTemplate, categoryId, pageIndex + 1);
-            NextPageNav.Visible = (pageIndex + 1) * pageSize < productCount ? true : false;
+            NextPageNav.HRef = String.Format(PageLinkTemplate, storeId, pageIndex + 1);
+            NextPageNav.Visible = (pageIndex + 1) * pageSize < photoCount ? true : false;
          }
         private void UpdateTitles(string title)
         {

@@ -54,7 +54,7 @@ namespace EasyTrackerSolution.Account
                 Dictionary<string, string> subject_body = new Dictionary<string, string>();
                 subject_body.Add("NewPassword", newPassword);
 
-                bool sucess = emailHandler.SendTemplateMail(
+                bool success = emailHandler.SendTemplateMail(
                      subject_body,
                     "resetPassword",
                     tb_Email.Text,
@@ -64,7 +64,7 @@ namespace EasyTrackerSolution.Account
                     new EasyTrackerSMTPClient());
 
                 //show the screen to tell users that they've reset their passwords successfully
-                if (sucess)
+                if (success)
                 {
                     mv_forgotPassword.ActiveViewIndex = 1;
                 }
