@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
     <h2>最新动态</h2>
     <ul class="latest">
-        <asp:Repeater ID="rpt_Latest1" runat="server" OnItemDataBound="rpt_Latest_ItemDataBound">
+        <asp:Repeater ID="rpt_Latest" runat="server" OnItemDataBound="rpt_Latest_ItemDataBound">
             <ItemTemplate>
                 <li>
                     <asp:Literal ID="lt_icon" runat="server" Text="<i class='icon-map-marker'></i>" />

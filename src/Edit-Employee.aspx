@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
     <et:Messager ID="messager" runat="server" />
     <asp:DetailsView ID="dv_EditEmployee" runat="server" DataSourceID="ds_Employee" DefaultMode="Edit" AutoGenerateRows="false"
-        OnItemCommand="dv_EditEmployee_ItemCommand" OnItemUpdating="dv_EditEmployee_ItemUpdating" OnItemUpdated="dv_EditStore_ItemUpdated">
+        OnItemCommand="dv_EditEmployee_ItemCommand" OnItemUpdating="dv_EditEmployee_ItemUpdating" OnItemUpdated="dv_EditEmployee_ItemUpdated">
         <Fields>
             <asp:TemplateField HeaderText="姓名">
                 <EditItemTemplate><asp:TextBox ID="tb_FullName" runat="server" Text='<%# Eval("FullName") %>' /><asp:RequiredFieldValidator ID="rfv_FullName" runat="server" ControlToValidate="tb_FullName" Text="*" /></EditItemTemplate>

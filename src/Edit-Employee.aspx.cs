@@ -40,14 +40,14 @@ namespace EasyTrackerSolution
             }
         }
 
-        protected void dv_EditStore_ItemUpdated(object sender, DetailsViewUpdatedEventArgs e)
+        protected void dv_EditEmployee_ItemUpdated(object sender, DetailsViewUpdatedEventArgs e)
         {
             if (e.Exception == null)
             {
                  messager.AlertMessage = "已更新";
                 messager.AlertMessagerVisible = true;
                 messager.RedirectUrl = "Manage-Employee.aspx";
-                messager.RedirctButtonVisible = true;
+                messager.RedirectButtonVisible = true;
                 messager.Visible = true;
 
                 RepositoryHelper.LoadEmployees(System.Web.HttpContext.Current.Application);

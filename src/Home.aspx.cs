@@ -16,8 +16,8 @@ namespace EasyTrackerSolution
         protected void Page_Load(object sender, EventArgs e)
         {
             IEnumerable<UpdateStream> latests = CheckInLogic.FetchCheckInsByDate(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1)).Take(8);
-            rpt_Latest1.DataSource = latests;
-            rpt_Latest1.DataBind();
+            rpt_Latest.DataSource = latests;
+            rpt_Latest.DataBind();
         }
         protected void rpt_Latest_ItemDataBound(object sender, RepeaterItemEventArgs e)
         {

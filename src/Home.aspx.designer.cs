@@ -2,6 +2,6 @@ namespace EasyTrackerSolution
 {
     public partial class Home
     {
-        protected global::System.Web.UI.WebControls.Repeater rpt_Latest1;
+        protected global::System.Web.UI.WebControls.Repeater rpt_Latest;
     }
 }

@@ -61,7 +61,7 @@
 
     <h3>添加员工</h3>
     姓名 <asp:TextBox ID="tb_FullName" runat="server" />
-    <asp:RequiredFieldValidator ID="rfv_FirstName" runat="server" ControlToValidate="tb_FullName" ValidationGroup="insert" Text="*" />
+    <asp:RequiredFieldValidator ID="rfv_FullName" runat="server" ControlToValidate="tb_FullName" ValidationGroup="insert" Text="*" />
     电话 <asp:TextBox ID="tb_PhoneNumber" runat="server" />
     <asp:RequiredFieldValidator ID="rfv_PhoneNumber" runat="server" ControlToValidate="tb_PhoneNumber" ValidationGroup="insert" Text="*" />
     登录名 <asp:TextBox ID="tb_UserName" runat="server" />

@@ -17,7 +17,7 @@
             <asp:Button ID="btn_SearchStore" runat="server" Text="搜索" ValidationGroup="search" OnClick="btn_SearchStoreClick" />
         </asp:View>
         <asp:View ID="view_SearchStoreResult" runat="server">
-            <asp:Button ID="tb_SearchStoreReset" runat="server" Text="显示全部店铺" CausesValidation="false" OnClick="btn_SearchStoreResetClick" />
+            <asp:Button ID="btn_SearchStoreReset" runat="server" Text="显示全部店铺" CausesValidation="false" OnClick="btn_SearchStoreResetClick" />
         </asp:View>
     </asp:MultiView>
     <asp:Button ID="btn_ExportStores" runat="server" Text="导出" CausesValidation="false" OnClick="btn_ExportStores_Click" />

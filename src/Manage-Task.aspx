@@ -79,6 +79,6 @@
     <asp:RequiredFieldValidator ID="rfvFileUploader" runat="server" ControlToValidate="fu_UploadTask" ValidationGroup="upload" ErrorMessage="请选择文件" />
     <asp:RegularExpressionValidator ID="revFileUploader" runat="server" ControlToValidate="fu_UploadTask" ValidationGroup="upload"
         ValidationExpression=".*\.xlsx$" ErrorMessage="只能导入 .xlsx 文件" />
-    <asp:Button ID="btn_UploadStoreFromExcel" runat="server" Text="导入" ValidationGroup="upload" OnClick="btn_UploadTaskFromExcel_Click" />
+    <asp:Button ID="btn_UploadTaskFromExcel" runat="server" Text="导入" ValidationGroup="upload" OnClick="btn_UploadTaskFromExcel_Click" />
     <asp:LinkButton ID="lnk_DownloadSample" runat="server" Text="下载示例" OnClientClick="location.href='Download_Sample.aspx?type=task'; return false;" />
 </asp:Content>

@@ -14,7 +14,7 @@ namespace EasyTrackerSolution
         protected global::System.Web.UI.WebControls.DropDownList ddl_ItemsPerPage;
         protected global::System.Web.UI.WebControls.GridView gv_Employee;
         protected global::System.Web.UI.WebControls.TextBox tb_FullName;
-        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfv_FirstName;
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfv_FullName;
         protected global::System.Web.UI.WebControls.TextBox tb_PhoneNumber;
         protected global::System.Web.UI.WebControls.RequiredFieldValidator rfv_PhoneNumber;
         protected global::System.Web.UI.WebControls.TextBox tb_UserName;

@@ -23,7 +23,7 @@ namespace EasyTrackerSolution
         protected Button btn_SearchStore;
         protected View view_SearchStoreResult;
         protected RequiredFieldValidator rfv_SearchStore;
-        protected Button tb_SearchStoreReset;
+        protected Button btn_SearchStoreReset;
         protected Messager messager;
         protected Button btn_ExportStores;
         protected DropDownList ddl_ChangePageCount;

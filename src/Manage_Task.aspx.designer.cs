@@ -36,7 +36,7 @@ namespace EasyTrackerSolution
 
         protected global::System.Web.UI.WebControls.RegularExpressionValidator revFileUploader;
 
-        protected global::System.Web.UI.WebControls.Button btn_UploadStoreFromExcel;
+        protected global::System.Web.UI.WebControls.Button btn_UploadTaskFromExcel;
 
         protected global::System.Web.UI.WebControls.LinkButton lnk_DownloadSample;
 

@@ -20,9 +20,9 @@ namespace EasyTrackerSolution
         protected void btn_UploadEmployee_Click(object sender, EventArgs e)
         {
             var userRepository = new UserRepository();
-            if (fu_UploadStore.HasFile)
+            if (fu_UploadEmployee.HasFile)
             {
-                using (var reader = new StreamReader(fu_UploadStore.PostedFile.InputStream, Encoding.GetEncoding("GB2312")))
+                using (var reader = new StreamReader(fu_UploadEmployee.PostedFile.InputStream, Encoding.GetEncoding("GB2312")))
                 {
                     while (reader.Peek() >= 0)
                     {

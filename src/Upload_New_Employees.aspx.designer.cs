@@ -4,8 +4,8 @@ namespace EasyTrackerSolution
     {
         protected global::System.Web.UI.ScriptManager scriptManager;
 
-        protected global::System.Web.UI.WebControls.FileUpload fu_UploadStore;
+        protected global::System.Web.UI.WebControls.FileUpload fu_UploadEmployee;
 
-        protected global::System.Web.UI.WebControls.Button btn_UploadStore;
+        protected global::System.Web.UI.WebControls.Button btn_UploadEmployee;
     }
 }

@@ -166,7 +166,7 @@ public class EmployeeTests(Site site)
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         var text = Encoding.GetEncoding("GB2312").GetBytes("E1\t员上传\t13900000001\nE4\t\t13900000004\nE2\t员上传\t13900000002\nE3\t员跳过\n");
         var browser = site.Admin().Get("/Upload_New_Employees.aspx");
-        browser.Post(button: "$btn_UploadStore", files: new() { ["$fu_UploadStore"] = ("e.txt", text) });
+        browser.Post(button: "$btn_UploadEmployee", files: new() { ["$fu_UploadEmployee"] = ("e.txt", text) });
 
         Assert.StartsWith("员上传 success员上传 already exists!<", browser.Html);
         Assert.Equal("E1|13900000001", site.Sql("SELECT EmployeeCode || '|' || UserName FROM Users WHERE LastName || FirstName = '员上传'"));

@@ -46,7 +46,7 @@ public class StoreTests(Site site)
         b.Post(new() { ["$ddl_ChangePageCount"] = "20" }, target: "ctl00$MainContent$ddl_ChangePageCount");
         Assert.Equal(11, Regex.Matches(b.Text, "s5分页\\d").Count);
         Assert.Contains("<span>1</span>", b.Html);
-        Assert.Contains("$tb_SearchStore\"", b.Post(button: "$tb_SearchStoreReset").Html);
+        Assert.Contains("$tb_SearchStore\"", b.Post(button: "$btn_SearchStoreReset").Html);
     }
 
     [Fact]

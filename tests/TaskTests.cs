@@ -89,7 +89,7 @@ public class TaskTests(Site site)
         Assert.Equal("布置任务", Xlsx.SheetName(file));
         Assert.Equal(new[] { new[] { "员工名称", "门店系统", "门店", "任务" }, ["导出员工", "物美", "导出店1", ""] }, Xlsx.Rows(file));
         site.Sql($"DELETE FROM Tasks WHERE UserId = {user}");
-        admin.Get("/Manage-Task.aspx").Post(button: "$btn_UploadStoreFromExcel", files: new() { ["$fu_UploadTask"] = ("t.xlsx", file) });
+        admin.Get("/Manage-Task.aspx").Post(button: "$btn_UploadTaskFromExcel", files: new() { ["$fu_UploadTask"] = ("t.xlsx", file) });
         Assert.Equal($"{s[0]}", StoresOf(user));
     }
 
@@ -100,7 +100,7 @@ public class TaskTests(Site site)
         var file = Xlsx.Build("布置任务", ["员工名称", "门店系统", "门店", "任务"], ["导入员工", "物美", "导入店1", "拍照"],
             ["导入员工", "物美", "导入无此店", ""], ["导入无此人", "物美", "导入店1", ""]);
 
-        admin.Get("/Manage-Task.aspx").Post(button: "$btn_UploadStoreFromExcel", files: new() { ["$fu_UploadTask"] = ("t.xlsx", file) });
+        admin.Get("/Manage-Task.aspx").Post(button: "$btn_UploadTaskFromExcel", files: new() { ["$fu_UploadTask"] = ("t.xlsx", file) });
 
         Assert.Contains("导入员工 在 导入店1", admin.Text);
         Assert.Contains("找不到 物美 导入无此店", admin.Text);

@@ -43,7 +43,7 @@ namespace EasyTrackerSolution.Controls
             set { ViewState["AlertVisible"] = value; }
         }
 
-        public bool RedirctButtonVisible
+        public bool RedirectButtonVisible
         {
             get
             {
