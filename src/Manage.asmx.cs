@@ -128,13 +128,11 @@ namespace EasyTrackerSolution
                 repository.Delete(currentUserTasks.Find(i => i.UserId == userId && i.StoreId == storeId));
             }
 
-            InsertResponse response = new InsertResponse()
+            return new InsertResponse()
             {
                 Status = true,
                 Message = ""
             };
-
-            return response;
         }
 
         [WebMethod]

@@ -199,7 +199,7 @@ namespace EasyTrackerSolution
 
         protected void btn_ExportStores_Click(object sender, EventArgs e)
         {
-            IEnumerable<StoreReportItem> inMemory = from Store store in ds_Store.Select().OfType<Store>()
+            IEnumerable<StoreReportItem> inMemory = from store in ds_Store.Select().OfType<Store>()
                                                     select new StoreReportItem()
                                                     {
                                                         ChainStoreName = store.ChainStoreName,
@@ -247,7 +247,7 @@ namespace EasyTrackerSolution
                     return;
                 }
 
-                IEnumerable<StoreReportItem> storeImports = from DataRow row in table.AsEnumerable()
+                IEnumerable<StoreReportItem> storeImports = from row in table.AsEnumerable()
                                                             select new StoreReportItem()
                                                             {
                                                                 ChainStoreName = row.Field<String>("门店系统"),

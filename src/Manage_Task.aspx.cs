@@ -77,7 +77,7 @@ namespace EasyTrackerSolution
             var taskRepo = new TaskRepository();
 
             // 取出选中的 store id 
-            var storeIds = (gv_UserTaskByUserId.Rows[e.RowIndex].FindControl("hf_storeIdAll") as HiddenField).Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToArray();
+            var storeIds = (gv_UserTaskByUserId.Rows[e.RowIndex].FindControl("hf_storeIdAll") as HiddenField).Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             // An empty hidden field gives no store ids, so every task of the user is deleted below.
             var user_id = Convert.ToInt32(e.Keys["user_id"]);
@@ -200,7 +200,6 @@ namespace EasyTrackerSolution
                                                                         select new { store_id = store.StoreId, store_name = store.StoreName },
 
                                                         store_id_all_union = String.Join(",", (from i in task_user select i.StoreId)
-                                                                                                                 .ToArray<int>()
                                                                                                                  .Select(x=>x.ToString()))
 
                                                     } ;           
@@ -312,7 +311,7 @@ namespace EasyTrackerSolution
 
                 // The header goes in row 1 and the data from A2 without headers, so the column
                 // order must match the header order.
-                sheetTask.Cells["A1"].LoadFromArrays(TaskReportItem.GetReportHeader().AsEnumerable());
+                sheetTask.Cells["A1"].LoadFromArrays(TaskReportItem.GetReportHeader());
 
                 sheetTask.Cells["A2"].LoadFromCollection(reportTasksList, false);
 

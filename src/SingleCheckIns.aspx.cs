@@ -55,7 +55,7 @@ namespace EasyTrackerSolution
 
                 var checkInRepo = new CheckInRepository();
 
-                var SingleCheckIn = (StoreCheckIn)checkInRepo.Fetch(CheckInId);
+                var SingleCheckIn = checkInRepo.Fetch(CheckInId);
 
                 var taskRepo = new TaskRepository();
 

@@ -31,9 +31,7 @@ namespace EasyTrackerSolution.Controls
         {
             get
             {
-                var tmp = this.ViewState["AlertVisible"];
-
-                if(tmp == null)
+                if(ViewState["AlertVisible"] == null)
                 {
                     ViewState["AlertVisible"] = false;
                 }
@@ -47,9 +45,7 @@ namespace EasyTrackerSolution.Controls
         {
             get
             {
-                var tmp = this.ViewState["RedirectVisible"];
-
-                if(tmp == null)
+                if(ViewState["RedirectVisible"] == null)
                 {
                     ViewState["RedirectVisible"] = false;
                 }
@@ -63,9 +59,7 @@ namespace EasyTrackerSolution.Controls
         {
             get
             {
-                var tmp = this.ViewState["AlertMessage"];
-
-                if(tmp == null)
+                if(ViewState["AlertMessage"] == null)
                 {
                     ViewState["AlertMessage"] = "";
                 }
@@ -78,8 +72,7 @@ namespace EasyTrackerSolution.Controls
         {
             get
             {
-                var tmp = this.ViewState["RedirectUrl"];
-                if(tmp == null)
+                if(ViewState["RedirectUrl"] == null)
                 {
                     ViewState["RedirectUrl"] = "";
                 }
