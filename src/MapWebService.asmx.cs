@@ -96,7 +96,7 @@ namespace EasyTrackerSolution
 		{
             if (Session["LatestUpdates"] != null && Session["LatestUpdatedAt"]!= null)
 			{
-				var results = GetLatestUpdatesCount((DateTime.Now.Ticks-(long)Session["LatestUpdatedAt"])/10000);
+				var results = GetLatestUpdatesCount((DateTime.Now.Ticks-(long)Session["LatestUpdatedAt"])/TimeSpan.TicksPerMillisecond);
 				if (results == 0)
 					return JsonConvert.SerializeObject(Session["LatestUpdates"]);
 			}
@@ -156,7 +156,7 @@ namespace EasyTrackerSolution
 		public int GetLatestUpdatesCount(long elasp)
 		{
 			var to = DateTime.Now;
-		    var from = to.AddTicks((-elasp*10000));
+		    var from = to.AddTicks((-elasp*TimeSpan.TicksPerMillisecond));
 
 			var checkInRepo = new CheckInRepository();
 			var checkIns =
@@ -232,7 +232,7 @@ namespace EasyTrackerSolution
 		public int GetTrackingUpdate(int employeeId, long elasp)
 		{
 			var to = DateTime.Now;
-		    var from = to.AddTicks((-elasp*10000));
+		    var from = to.AddTicks((-elasp*TimeSpan.TicksPerMillisecond));
 			
 			var checkInRepo = new CheckInRepository();
 		    var checkIns =
@@ -245,7 +245,7 @@ namespace EasyTrackerSolution
 		public int GetStoreUpdate(int storeId, long elasp)
         {
             var to = DateTime.Now;
-            var from = to.AddTicks((-elasp * 10000));
+            var from = to.AddTicks((-elasp * TimeSpan.TicksPerMillisecond));
 
             return CheckInLogic.FetchTaskCheckInsCountByStoreId(storeId, from, to);
         }
