@@ -75,7 +75,7 @@ namespace EasyTrackerSolution
             var daysInMonth = DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month);
             // Sunday is 0, so on Sunday the "this week" window starts today; on Wednesday it is 3
             // days back.
-            var daysInWeek = (int)DateTime.Today.DayOfWeek;
+            var dayOfWeek = (int)DateTime.Today.DayOfWeek;
 
             this.lb_SearchedCount.Text = storeResult.Count().ToString();
 
@@ -87,13 +87,13 @@ namespace EasyTrackerSolution
             int last7days = checkIns
                 .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-7).Ticks);
 
-            // A lower bound of Today minus daysInWeek counts from the start of the current week.
+            // A lower bound of Today minus dayOfWeek counts from the start of the current week.
             int thisWeek = checkIns
-                .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-1 * daysInWeek).Ticks);
+                .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-1 * dayOfWeek).Ticks);
 
             int lastWeek = checkIns
-                .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-1 * (7 + daysInWeek)).Ticks
-                    && DateTime.Parse(i.CreatedAt).Ticks < DateTime.Today.AddDays(-1 * daysInWeek).Ticks);
+                .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-1 * (7 + dayOfWeek)).Ticks
+                    && DateTime.Parse(i.CreatedAt).Ticks < DateTime.Today.AddDays(-1 * dayOfWeek).Ticks);
 
             int last30days = checkIns
                 .Count(i => DateTime.Parse(i.CreatedAt).Ticks > DateTime.Today.AddDays(-30).Ticks);
